@@ -477,7 +477,7 @@ public class GamePlay : MonoBehaviour {
 
 	}
 
-	public void ShowMessagePopUp (string msg, bool chageTime, float time) {
+	public void ShowMessagePopUp (string msg, bool chageTime, float time = 0) {
 		StartCoroutine(ShowMessage(msg, chageTime, time));
 	}
 

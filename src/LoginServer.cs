@@ -9,7 +9,7 @@ using UnityEngine.UI;
 public class LoginServer : MonoBehaviour
 {
     string userFbName = string.Empty, userFbEmail = string.Empty;
-    public SplashServer splashServer;
+    public SplashServerBackup splashServer;
     public Text LoaderText;
     public GameObject Loder, Avtar_Name_SelectionPopUp, MultiLogin_User_Pop_Up;
     public Text debugText;

@@ -17,10 +17,10 @@ public class LoginServerBackup : MonoBehaviour
     public string browserType = "PC";
     public string zone = "Tpatti_login";
 
-    public string pasEncrypt = "http://" + SFS.databaseAddress + "/teenpatti_web/index.php/Web_service/passwordency";
+    public string pasEncrypt = SFS.databaseAddress + "/teenpatti_web/index.php/Web_service/passwordency";
 
 
-    string passEncrypt = "http://" + SFS.databaseAddress + "/teenpatti_web/index.php/Web_service/passwordency";
+    string passEncrypt = SFS.databaseAddress + "/teenpatti_web/index.php/Web_service/passwordency";
     public InputField userName, password;
     public GameObject Loader;
     public static int userId;

@@ -39,7 +39,7 @@ public abstract class SFS : MonoBehaviour {
 	public abstract void SendExtensionRequestDefinition(string cmd, ISFSObject parameters);
 	public abstract void SendNewPublicMessageDefinition(string msg);
 
-    public static string databaseAddress = "https://cardgame.example";
+    public static string databaseAddress = Environment.GetEnvironmentVariable("DATABASE_ADDRESS") ?? "https://cardgame.example";
 
     /// <summary>
     /// Static, so these survive scene loads regardless of the SFS object's lifetime.

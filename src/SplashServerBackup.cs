@@ -75,7 +75,7 @@ public class SplashServerBackup : MonoBehaviour
     /// <summary>
     /// Connect to SFS
     /// </summary>
-    private void ConnectToSFS()
+    public void ConnectToSFS()
     {
         if (!SFS.connectedToServer)
         {

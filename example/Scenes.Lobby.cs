@@ -1,0 +1,12 @@
+// Scene Lobby, as the host builds it.
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class Scenes
+{
+    static void Lobby()
+    {
+        GameObject root = Root("Lobby");
+        Finish(root);
+    }
+}

@@ -1,0 +1,93 @@
+// Stand-in for the Facebook SDK for Unity (Facebook.Unity): a plain sign-in stand-in, no network.
+// The signed-in account comes from env FB_STANDIN_USER="id,first,last,email" (read at each login);
+// unset means the user cancels the login. Callbacks run at once, on the caller's thread.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Facebook.Unity
+{
+    public delegate void InitDelegate();
+    public delegate void HideUnityDelegate(bool isUnityShown);
+    public delegate void FacebookDelegate<T>(T result) where T : IResult;
+
+    public enum HttpMethod { GET, POST, DELETE }
+
+    public interface IResult
+    {
+        string Error { get; }
+        bool Cancelled { get; }
+        IDictionary<string, object> ResultDictionary { get; }
+    }
+    public interface ILoginResult : IResult { }
+    public interface IGraphResult : IResult { Texture2D Texture { get; } }
+
+    public class AccessToken
+    {
+        public static AccessToken CurrentAccessToken { get; internal set; }
+        public string UserId { get; }
+        internal AccessToken(string userId) { UserId = userId; }
+    }
+
+    public static class FB
+    {
+        class Result : ILoginResult, IGraphResult
+        {
+            public string Error { get; set; }
+            public bool Cancelled { get; set; }
+            public IDictionary<string, object> ResultDictionary { get; set; } = new Dictionary<string, object>();
+            public Texture2D Texture => null;
+        }
+
+        static string[] account; // id, first, last, email of the signed-in account
+
+        public static bool IsInitialized { get; private set; }
+        public static bool IsLoggedIn => AccessToken.CurrentAccessToken != null;
+
+        public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
+        {
+            IsInitialized = true;
+            onInitComplete?.Invoke();
+        }
+
+        public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
+        {
+            string user = Environment.GetEnvironmentVariable("FB_STANDIN_USER");
+            if (string.IsNullOrWhiteSpace(user))
+            {
+                account = null;
+                AccessToken.CurrentAccessToken = null;
+                callback?.Invoke(new Result { Cancelled = true });
+                return;
+            }
+            string[] parts = user.Split(',');
+            account = new string[4];
+            for (int i = 0; i < 4; i++) account[i] = i < parts.Length ? parts[i].Trim() : "";
+            AccessToken.CurrentAccessToken = new AccessToken(account[0]);
+            callback?.Invoke(new Result());
+        }
+
+        public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
+        {
+            var r = new Result();
+            string path = query.Split('?')[0].TrimEnd('/');
+            if (account == null)
+                r.Error = "Stand-in: not logged in";
+            else if (path == "/me")
+            {
+                r.ResultDictionary["id"] = account[0];
+                r.ResultDictionary["first_name"] = account[1];
+                r.ResultDictionary["last_name"] = account[2];
+                r.ResultDictionary["name"] = (account[1] + " " + account[2]).Trim();
+                r.ResultDictionary["email"] = account[3];
+            }
+            else if (path == "/me/picture")
+                r.Error = "Stand-in: no profile picture";
+            else if (path.StartsWith("/me/likes"))
+                r.ResultDictionary["data"] = new List<object>();
+            else
+                r.Error = "Stand-in: unknown graph path " + path;
+            callback?.Invoke(r);
+        }
+    }
+}

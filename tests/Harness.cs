@@ -1,0 +1,104 @@
+// Test harness: starts the stand-in server with a test's replies, points the game at it, builds the example's
+// scenes and runs frames until a condition holds. The scripts keep static state: it is put back before each test.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.UI;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class Harness : IDisposable
+{
+    static readonly Dictionary<FieldInfo, object> statics = new Dictionary<FieldInfo, object>();
+    static int sfsPort, httpPort;
+
+    protected StandInServer Server;
+    protected StringWriter Output = new StringWriter();
+
+    static Harness()
+    {
+        foreach (Type type in typeof(SFS).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
+        {
+            RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                if (!field.IsLiteral && !field.IsInitOnly) statics[field] = field.GetValue(null);
+        }
+    }
+
+    /// <summary>Starts the server with these replies and loads the scene, all state fresh.</summary>
+    protected void Start(string scene, string replies = "{}")
+    {
+        if (SFS_Online.sfs.IsConnected)
+        {
+            SFS_Online.sfs.Disconnect();
+            Until(() => !SFS_Online.sfs.IsConnected, 5, frames: false);
+        }
+        SFS_Online.sfs.ProcessEvents();
+        Engine.Reset();
+        foreach (var (field, value) in statics) field.SetValue(null, value);
+        Server = new StandInServer(replies);
+        Server.Start(sfsPort, httpPort);
+        sfsPort = Server.SfsPort;
+        httpPort = Server.HttpPort;
+        Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + httpPort);
+        SFS_Online.serverHost = "127.0.0.1";
+        SFS_Online.serverPort = sfsPort;
+        SFS.databaseAddress = "http://127.0.0.1:" + httpPort;
+        Console.SetOut(Output);
+        Scenes.RegisterAll();
+        Engine.LoadScene(scene);
+    }
+
+    public void Dispose()
+    {
+        Server?.Stop();
+        Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
+    }
+
+    /// <summary>Runs frames of 0.1 s game time until the condition holds; fails after that many game seconds.</summary>
+    protected void Until(Func<bool> condition, float seconds = 10, bool frames = true)
+    {
+        for (float t = 0; !condition(); t += 0.1f)
+        {
+            if (t > seconds) Assert.Fail("timed out; log:\n" + string.Join("\n", Server?.Log ?? new List<string>()) + "\n" + Output);
+            if (frames) Engine.Frame(0.1f);
+            Thread.Sleep(frames ? 3 : 30);
+        }
+    }
+
+    /// <summary>Runs frames for that many game seconds.</summary>
+    protected void Wait(float seconds)
+    {
+        for (float t = 0; t < seconds; t += 0.1f)
+        {
+            Engine.Frame(0.1f);
+            Thread.Sleep(3);
+        }
+    }
+
+    protected static T Find<T>() where T : MonoBehaviour => (T)Host.Find(typeof(T).Name);
+
+    protected static object Call(string target, params string[] args) => Host.Call(target, args);
+
+    protected static bool Shows(string text) => Host.Show().Contains(text);
+
+    protected static string Toast => MessageManager.instance.toastText.text;
+
+    /// <summary>The parameters (as JSON) of each extension request of that command the server received.</summary>
+    protected List<string> Received(string cmd) =>
+        Server.Log.Where(l => l.StartsWith("recv") && l.Contains("\"cmd\":\"" + cmd + "\""))
+            .Select(l => Regex.Match(l, "\"p\":(.*)\\}$").Groups[1].Value).ToList();
+
+    /// <summary>A reply file: an extension command's value is the params of one answer of the same command,
+    /// any other key's value (join:, http:) stands as it is.</summary>
+    protected static string Replies(params (string key, string value)[] replies) =>
+        "{" + string.Join(",", replies.Select(r => r.key.Contains(':')
+            ? $"\"{r.key}\": {r.value}"
+            : $"\"{r.key}\": [[{{\"cmd\": \"{r.key}\", \"params\": {r.value}}}]]")) + "}";
+}
