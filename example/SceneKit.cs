@@ -1,6 +1,7 @@
 // The host's scene building: what a Unity scene file holds, built in code. A builder makes a scene's root
 // inactive, adds the components and the structure the scripts index, then Finish fills every serialized
-// reference left empty with a blank placeholder child named after the field and activates the root.
+// reference left empty (the scene's own component of a project type if it has one, else a blank placeholder child
+// named after the field; project [Serializable] classes made as Unity's serializer does) and activates the root.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -82,10 +83,11 @@ public static partial class Scenes
         if (type == typeof(Sprite)) return Blank(field.Name);
         if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
         if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
+        if (type.IsSerializable && type.Assembly == typeof(SFS).Assembly && !type.IsSubclassOf(typeof(Component))) return Activator.CreateInstance(type);
         if (type == typeof(GameObject)) return Child(owner.gameObject, field.Name, false);
         if (type == typeof(Transform)) return Child(owner.gameObject, field.Name).transform;
         if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract) return null;
-        if (typeof(MonoBehaviour).IsAssignableFrom(type) && root.GetComponentInChildren(type, true) is Component existing) return existing;
+        if (type.Assembly == typeof(SFS).Assembly && root.GetComponentInChildren(type, true) is Component existing) return existing;
         Component made = Child(owner.gameObject, field.Name).AddComponent(type);
         if (made is MonoBehaviour behaviour) queue.Enqueue(behaviour);
         return made;

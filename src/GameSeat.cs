@@ -80,8 +80,8 @@ public class GameSeat : MonoBehaviour
 		this.chipsHome = this.chipsStack.localPosition;
 	}
 
-	// The name shows displayName; appear grows the seat in.
-	public void UpdateInfo(string username, string displayName, int id, double amount, bool appear)
+	// The name shows displayName. The table always passes false last; nothing says what true means.
+	public void UpdateInfo(string username, string displayName, int id, double amount, bool unused)
 	{
 		this.username = username;
 		this.id = id;
@@ -90,10 +90,6 @@ public class GameSeat : MonoBehaviour
 			this.usernameTexts[i].text = displayName;
 		}
 		this.UpdateAmount(amount);
-		if (appear)
-		{
-			new Interpolate.Scale(base.transform, Vector3.zero, base.transform.localScale, 0.3f);
-		}
 	}
 
 	public void UpdateAmount(double amount)
@@ -180,7 +176,8 @@ public class GameSeat : MonoBehaviour
 		}
 	}
 
-	// counter: seconds left of bettingTimer. Hiding the turn also hides our turn buttons.
+	// counter: seconds left of bettingTimer. Hiding the turn also hides our turn buttons. The
+	// current bet is not shown on the seat (ShowTurnButtons shows ours).
 	public void ShowTurn(bool show, int counter, int bettingTimer, double currentBet)
 	{
 		if (!show)
@@ -232,11 +229,15 @@ public class GameSeat : MonoBehaviour
 		base.StartCoroutine(this.ChipsStacksToCentre_c());
 	}
 
+	// The chips fly to the root's position, the centre of the table's canvas, in 0.3 s and go.
 	private IEnumerator ChipsStacksToCentre_c()
 	{
-		// The root's position is the centre of the table's canvas.
-		new Interpolate.Position(this.chipsStack, this.chipsStack.position, base.transform.root.position, 0.3f, false);
-		yield return new WaitForSeconds(0.3f);
+		Vector3 from = this.chipsStack.position;
+		for (float t = 0f; t < 0.3f; t += Time.deltaTime)
+		{
+			this.chipsStack.position = Vector3.Lerp(from, base.transform.root.position, t / 0.3f);
+			yield return null;
+		}
 		this.UpdateChipsStack(0.0);
 	}
 

@@ -434,9 +434,9 @@ public class GameTable : MonoBehaviour
 					this.playersSeats[n].SetOpacity(1f);
 					if (this.gameInfo.cardsDistributed)
 					{
-						// Two zero values stand in for face-down cards when a hand is already in
+						// Two -1 values stand in for face-down cards when a hand is already in
 						// progress.
-						this.playersSeats[n].UpdateCards(true, new int[2], false, false, false, 0);
+						this.playersSeats[n].UpdateCards(true, new int[] { -1, -1 }, false, false, false, 0);
 					}
 				}
 			}
@@ -784,7 +784,6 @@ public class GameTable : MonoBehaviour
 	private void HandleBettingRoundOver(SFSObject dataObject)
 	{
 		// Re-enables betting options for the next betting round.
-		GamePlay.instance.playerTurnComplete = false;
 		TurnHandler.canEnableBettingOptions = true;
 		for (int i = 0; i < this.playersSeats.Length; i++)
 		{
@@ -846,7 +845,7 @@ public class GameTable : MonoBehaviour
 		// Must mirror the subscription made in StartGame, or the handler stays attached after
 		// leaving.
 		GameCard.onTapped -= new Action<GameCard>(this.TappedACard);
-		SceneManager.LoadScene("LobbyDesktop");
+		SceneManager.LoadScene("Lobby");
 	}
 
 	public void StartGame(string gameRoom)
