@@ -14,4 +14,9 @@ public class LobbyAnimation : MonoBehaviour {
 		LobbyServer.instance.MessagePopUp.SetActive(true);
 		LobbyServer.instance.RequestForMessage();
 	}
+
+	public void StoreButtonClick() {
+		StoreScreen.instance.gameObject.SetActive(true);
+		StoreScreen.instance.InItializeComponent(LobbyServer.instance.ShopResponse);
+	}
 }

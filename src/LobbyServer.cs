@@ -487,7 +487,7 @@ public class LobbyServer : MonoBehaviour
         MessageNotification.SetActive(true);
         if (sceneLoadCount == 1)
         {
-            if (bonusDataReceived)
+            if (bonusDataReceived && !messageDataReceived)
             {
                 if (!BonusPopup.activeSelf)
                 {

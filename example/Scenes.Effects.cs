@@ -1,0 +1,3 @@
+using UnityEngine;
+
+public static partial class Scenes { static void Effects(GameObject root) { } }
