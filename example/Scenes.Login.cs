@@ -22,12 +22,17 @@ public static partial class Scenes
         Messages(root);
         Audio(root);
         Avatars(root);
+        // One loader over the login screen, shown and hidden by all three scripts.
+        GameObject loader = Child(root, "Loader", false);
         LoginServerBackup backup = Add<LoginServerBackup>(root, "LoginServerBackup");
         backup.userName = Add<InputField>(root, "userName");
         backup.password = Add<InputField>(root, "password");
+        backup.Loader = loader;
         LoginServer login = Add<LoginServer>(root, "LoginServer");
         login.splashServer = Add<SplashServerBackup>(root, "SplashServer", false);
-        Add<Login>(root, "Login");
+        login.Loder = loader;
+        login.LoaderText = Add<Text>(loader, "LoaderText");
+        Add<Login>(root, "Login").Loader = loader;
         Add<SetVersion>(root, "Version").gameObject.AddComponent<Text>();
         Add<DummyUITest>(root, "DummyUITest");
         SelectServer select = Add<SelectServer>(root, "SelectServer");

@@ -1,13 +1,151 @@
-// Jobs 1-8: splash, login, login screen.
+// Jobs 1-7: splash, login, login screen. (Job 8 needs the Lobby scene and is tested with it.)
+using System;
+using System.Linq;
 using UnityEngine;
 
 public class StartTests : Harness
 {
-    [Fact]
-    public void SplashPingsConnectsAndLoadsLogin()
+    // Until allows little real time; the test runner holds pool threads, so HTTP answers could wait ~0.6 s for one.
+    static StartTests() => System.Threading.ThreadPool.SetMinThreads(8, 8);
+
+    const string Ok = "\"http:/\": \"ok\"";
+
+    /// <summary>Splash to the login screen, logged in to the login zone; extra replies as "key": rounds.</summary>
+    void ToLogin(params string[] replies)
     {
-        Start("SplashScreen", Replies(("http:/", "\"ok\"")));
-        Until(() => Engine.CurrentScene == "Login");
+        Start("SplashScreen", "{" + string.Join(",", replies.Append(Ok)) + "}");
+        Until(() => Engine.CurrentScene == "Login" && SFS.loggedIn);
+    }
+
+    /// <summary>Rounds of one answer each to that command.</summary>
+    static string Rounds(string cmd, params string[] answers) =>
+        $"\"{cmd}\": [" + string.Join(",", answers.Select(p => $"[{{\"cmd\": \"{cmd}\", \"params\": {{{p}}}}}]")) + "]";
+
+    const string Accepted = "\"loginStatus\": {\"bool\": true}, \"userName\": \"$userName\", \"userId\": {\"int\": 7}, " +
+        "\"currentChips\": {\"double\": 500}, \"totalBullets\": {\"int\": 2}, \"registerfrom\": \"$registerfrom\", \"alreadyLoggedIn\": {\"bool\": false}, ";
+
+    void InLobby(string user)
+    {
+        Until(() => Engine.CurrentScene == "Lobby");
+        Assert.Contains(Server.Log, l => l.Contains($"{{\"a\":\"login\",\"user\":\"{user}\"") && l.Contains("\"zone\":\"UTpatti_Lobby\""));
+        Assert.Contains(Server.Log, l => l.Contains("{\"a\":\"join\",\"room\":\"Lobby\""));
+    }
+
+    [Fact]
+    public void SplashRetriesOfflineThenConnectsAndLoadsLogin()
+    {
+        Start("SplashScreen", "{" + Ok + "}");
+        Engine.Offline = true;
+        Engine.LoadScene("SplashScreen");  // the app starts again, offline
+        Wait(6);
+        Assert.Equal("SplashScreen", Engine.CurrentScene);
+        Engine.Offline = false;
+        Until(() => Engine.CurrentScene == "Login", 3);
         Assert.True(SFS.connectedToServer);
+    }
+
+    [Fact]
+    public void GuestLoginShowsEachRefusalThenEntersLobby()
+    {
+        string[] refusals = { "user_account_deleted", "inactive_user", "not_register", "email_block", "ip_block", "other" };
+        ToLogin(Rounds("SocialMediaLogin", refusals.Select(m => $"\"loginStatus\": {{\"bool\": false}}, \"message\": {{\"utf\": \"{m}\"}}")
+            .Append(Accepted + "\"userAvtar\": {\"utf\": \"0\"}").ToArray()));
+        foreach (string toast in new[] { "Your account is deleted! contact admin.", "Your account is inactive! contact admin.",
+            "Your account is not registered! contact admin.", "Your account is block! contact admin.", "Your account is block! contact admin.",
+            "Login failed. Please try later." })
+        {
+            Call("LoginServer.OnClickGuestButton");
+            Until(() => Toast == toast && !Shows("Logging in"));
+        }
+        Call("LoginServer.OnClickGuestButton");
+        InLobby(SystemInfo.deviceUniqueIdentifier);
+        string sent = Received("SocialMediaLogin").Last();
+        Assert.Contains("\"registerfrom\":{\"utf\":\"guest\"}", sent);
+        Assert.Contains("\"fname\":{\"utf\":\"" + SystemInfo.deviceName, sent);
+    }
+
+    [Fact]
+    public void FacebookLoginCancelledThenEntersLobby()
+    {
+        ToLogin(Rounds("SocialMediaLogin", Accepted + "\"userAvtar\": {\"utf\": \"https://graph.facebook.com/42/picture\"}"));
+        try
+        {
+            Environment.SetEnvironmentVariable("FB_STANDIN_USER", null);
+            Call("LoginServer.CallForFbLogin");
+            Until(() => Toast == "Login cancelled" && !Shows("Logging in"));
+            Environment.SetEnvironmentVariable("FB_STANDIN_USER", "42,Ann,Lee,ann@mail.example");
+            Call("LoginServer.CallForFbLogin");
+            InLobby("42");
+        }
+        finally { Environment.SetEnvironmentVariable("FB_STANDIN_USER", null); }
+        Assert.Contains("\"fname\":{\"utf\":\"Ann\"},\"lname\":{\"utf\":\"Lee\"},\"email\":{\"utf\":\"ann@mail.example\"}", Received("SocialMediaLogin").Single());
+    }
+
+    [Fact]
+    public void PasswordLoginRefusedHidesLoaderThenEntersLobby()
+    {
+        ToLogin(Rounds("Login", "\"loginStatus\": {\"bool\": false}", "\"loginStatus\": {\"bool\": true}, \"userId\": {\"int\": 7}"),
+            "\"http:/teenpatti_web/index.php/Web_service/passwordency\": \"\\ufeff\\\"xk9\\\"\"");  // as PHP with a BOM
+        Assert.Contains(Server.Log, l => l.Contains("\"zone\":\"Tpatti_login\""));
+        Host.Set("LoginServerBackup.userName", "ann");
+        Host.Set("LoginServerBackup.password", "secret");
+        Call("LoginServerBackup.OnLoginButtonClick");
+        Until(() => Received("Login").Count == 1 && !Find<LoginServerBackup>().Loader.activeSelf);
+        Assert.Contains(Server.Log, l => l.Contains("passwordency password=secret"));
+        Assert.Contains("\"userName\":{\"utf\":\"ann\"},\"password\":{\"utf\":\"xk9\"}", Received("Login")[0]);
+        Call("LoginServerBackup.OnLoginButtonClick");
+        Until(() => Engine.CurrentScene == "Lobby");
+    }
+
+    [Fact]
+    public void MultiLoginYesSendsDisconnectUserAndEntersLobby()
+    {
+        ToLogin();
+        Call("LoginServer.OnClickYesToContinue");
+        Until(() => Engine.CurrentScene == "Lobby" && Received("DisconnectUser").Count == 1);
+    }
+
+    [Fact]
+    public void MultiLoginNoDisconnects()
+    {
+        ToLogin();
+        Call("LoginServer.OnClickNOToStop");
+        Until(() => Server.Log.Contains("#1 disconnected"));
+        Assert.False(SFS.connectedToServer);
+        Assert.Equal("Login", Engine.CurrentScene);
+    }
+
+    [Fact]
+    public void ServerChoiceSetsHostAndClosesOnceChosen()
+    {
+        ToLogin();
+        SelectServer select = Find<SelectServer>();
+        Assert.Equal(new[] { "Select Server", "beta.game-server.example", "192.168.0.8", "203.0.113.40" },
+            select.SelectServerDropDown.options.Select(o => o.text));
+        Assert.True(Shows("Caption \"Select Server\""));
+        Call("SelectServer.SelectServerList");
+        Call("SelectServer.OnClickOk");
+        Assert.Equal("127.0.0.1", SFS_Online.serverHost);
+        Assert.True(select.gameObject.activeSelf);
+        select.SelectServerDropDown.value = 1;
+        Call("SelectServer.SelectServerList");
+        Call("SelectServer.OnClickOk");
+        Assert.Equal("beta.game-server.example", SFS_Online.serverHost);
+        Assert.False(select.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void LoginScreenScalesInShowsVersionAndStopsLoader()
+    {
+        Start("SplashScreen", "{" + Ok + "}");
+        Until(() => Engine.CurrentScene == "Login");
+        Transform screen = Find<Login>().loginScreen;
+        Until(() => screen.localScale == Vector3.zero, 0.1f);
+        Until(() => screen.localScale == Vector3.one, 1);
+        Assert.True(Shows("Version \"v" + Application.version + "\""));
+        Call("LoginServer.OnClickGuestButton");
+        Assert.True(Shows("Logging in"));
+        Call("Login.StopLoader");
+        Assert.False(Shows("Logging in"));
     }
 }
