@@ -23,6 +23,8 @@ public abstract class Harness : IDisposable
 
     static Harness()
     {
+        // The test runner holds pool threads; without spare ones the server's answers can wait long for a thread.
+        ThreadPool.SetMinThreads(8, 8);
         foreach (Type type in typeof(SFS).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
         {
             RuntimeHelpers.RunClassConstructor(type.TypeHandle);
@@ -61,12 +63,14 @@ public abstract class Harness : IDisposable
         Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
     }
 
-    /// <summary>Runs frames of 0.1 s game time until the condition holds; fails after that many game seconds.</summary>
+    /// <summary>Runs frames of 0.1 s game time until the condition holds; fails after that many game seconds
+    /// (and at least as many real ones, for answers that cross threads).</summary>
     protected void Until(Func<bool> condition, float seconds = 10, bool frames = true)
     {
+        var clock = System.Diagnostics.Stopwatch.StartNew();
         for (float t = 0; !condition(); t += 0.1f)
         {
-            if (t > seconds) Assert.Fail("timed out; log:\n" + string.Join("\n", Server?.Log ?? new List<string>()) + "\n" + Output);
+            if (t > seconds && clock.Elapsed.TotalSeconds > seconds) Assert.Fail("timed out; log:\n" + string.Join("\n", Server?.Log ?? new List<string>()) + "\n" + Output);
             if (frames) Engine.Frame(0.1f);
             Thread.Sleep(frames ? 3 : 30);
         }

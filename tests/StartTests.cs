@@ -5,9 +5,6 @@ using UnityEngine;
 
 public class StartTests : Harness
 {
-    // Until allows little real time; the test runner holds pool threads, so HTTP answers could wait ~0.6 s for one.
-    static StartTests() => System.Threading.ThreadPool.SetMinThreads(8, 8);
-
     const string Ok = "\"http:/\": \"ok\"";
 
     /// <summary>Splash to the login screen, logged in to the login zone; extra replies as "key": rounds.</summary>
