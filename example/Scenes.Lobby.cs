@@ -7,6 +7,7 @@ public static partial class Scenes
     static void Lobby()
     {
         GameObject root = Root("Lobby");
+        Effects(root);
         Finish(root);
     }
 }
