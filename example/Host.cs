@@ -90,8 +90,16 @@ public static class Host
         MonoBehaviour component = Find(parts[0]);
         MethodInfo method = component.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
             .First(m => m.Name == parts[1] && m.GetParameters().Length == args.Length);
-        object[] values = method.GetParameters().Select((p, i) => Convert.ChangeType(args[i], p.ParameterType)).ToArray();
+        object[] values = method.GetParameters().Select((p, i) => Argument(args[i], p.ParameterType)).ToArray();
         return method.Invoke(component, values);
+    }
+
+    /// <summary>A text, number, or the object a button passes, named by the end of its path (e.g. Seat2/Sit).</summary>
+    static object Argument(string text, Type type)
+    {
+        if (!typeof(Component).IsAssignableFrom(type)) return Convert.ChangeType(text, type);
+        static string Path(Transform t) => t.parent ? Path(t.parent) + "/" + t.name : t.name;
+        return Engine.Roots.SelectMany(r => r.GetComponentsInChildren<Transform>(true)).First(t => Path(t).EndsWith("/" + text)).gameObject.GetComponent(type);
     }
 
     public static void Set(string target, string text)

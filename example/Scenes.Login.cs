@@ -53,7 +53,7 @@ public static partial class Scenes
         AudioSource[] sources = { Add<AudioSource>(root, "Music"), Add<AudioSource>(root, "SoundEffects") };
         player.sfxSource = sources[1];
         player.clips = new[] { "Common_Button", "Winner", "CardsDistribution", "StartGame", "DistributeCard", "CardUnfold", "CardSeen",
-            "SideShowAccept", "SideShowReject", "Pack", "Blind", "Chaal", "Check", "CheckGood" }.Select(key => new AudioClip { name = key }).ToArray();
+            "SideShowAccept", "SideShowReject", "Pack", "Blind", "Chaal", "Check", "CheckGood", "CheckF", "CheckGoodF" }.Select(key => new AudioClip { name = key }).ToArray();
         return sources;
     }
 
