@@ -57,7 +57,7 @@ public static partial class Scenes
         Child(menus.gameObject, "Exit");
 
         GameObject help = Add<UI_Panel>(root, "HelpPanel", false).gameObject;
-        foreach (string page in new[] { "Title", "Page1", "Page2", "Page3" }) Child(help, page);
+        foreach (string page in new[] { "HelpTitle", "Help1", "Help2", "Help3" }) Child(help, page);
         Add<ClaimReferral>(root, "ClaimReferral", false);
         Effects(root);
         Finish(root);

@@ -113,9 +113,9 @@ public class Lobby : MonoBehaviour
     public void UpdateProfileImage()
     {
         MyProfileImage.sprite = MyInfo.MyProfileImage;
-        if (PlayerPrefs.HasKey("ProfileImageNumber"))
+        if (PlayerPrefs.GetInt("ProfileImageNumber", 0) != 0)
         {
-            // Avatar numbers count from 1, so a stored 0 would index -1 here.
+            // Avatar numbers count from 1; a stored 0 means none chosen yet.
             imagesContainer.GetChild(PlayerPrefs.GetInt("ProfileImageNumber") - 1).GetComponent<Image>().sprite = profileHighlight;
         }
     }

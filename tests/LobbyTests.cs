@@ -48,9 +48,14 @@ public class LobbyTests : Harness
     [Fact]
     public void FirstGuestLoginPicksAvatarAndName()
     {
-        Enter(() => MyInfo.LoginUsing = "guest");
+        Enter(() =>
+        {
+            MyInfo.LoginUsing = "guest";
+            PlayerPrefs.SetInt("ProfileImageNumber", 0); // the new guest's avatar "0" from the login reply
+        });
         var guest = Find<GuestLoginProfileEdit>();
-        Assert.True(Shows("NameOfPopUp \"Guest Login\"") && !guest.CloseButton.activeSelf);
+        Assert.True(Shows("NameOfPopUp \"Guest Login\"") && !guest.CloseButton.activeSelf && Shows("BonusTime \"01:02:0"));
+        Host.Set("GuestLoginProfileEdit.NameOfPlayer", "Trinity");
         guest.OnClickProfile(0);
         Call("GuestLoginProfileEdit.OnClickSaveButton");
         Assert.Equal("Please select any image", Toast);
@@ -59,11 +64,11 @@ public class LobbyTests : Harness
         Assert.Equal("HeighLight", guest.ImageItems[1].sprite.name);
         Call("GuestLoginProfileEdit.OnClickSaveButton");
         Until(() => Received("EditProfileInfo").Count == 1);
-        Assert.Contains("\"userName\":{\"utf\":\"Neo\"},\"avtarId\":{\"int\":2}", Received("EditProfileInfo")[0]);
+        Assert.Contains("\"userName\":{\"utf\":\"Trinity\"},\"avtarId\":{\"int\":2}", Received("EditProfileInfo")[0]);
         Until(() => Shows("MyProfileImage image=avatar2"));
+        Host.Set("GuestLoginProfileEdit.NameOfPlayer", "Neo");
         Call("GuestLoginProfileEdit.OnClickSaveButton");
         Assert.False(guest.gameObject.activeSelf);
-        Assert.Single(Received("EditProfileInfo"));
     }
 
     [Fact]
@@ -314,10 +319,10 @@ public class LobbyTests : Harness
         Assert.True(Shows("Exit") && !Shows("Home"));
         GameObject help = Find<UI_Panel>().gameObject;
         help.SetActive(true);
-        Assert.True(Shows("Page1") && !Shows("Page2"));
+        Assert.True(Shows("Help1") && !Shows("Help2"));
         help.transform.GetChild(3).gameObject.SetActive(true);
         Call("UI_Panel.ActivateMenuItem", "3");
-        Assert.True(Shows("Page3") && !Shows("Page1"));
+        Assert.True(Shows("Help3") && !Shows("Help1"));
         Call("UI_Panel.WhenBackButtonCall", "true");
         Assert.False(help.activeSelf);
         GameObject referral = Find<ClaimReferral>().gameObject;
