@@ -1074,7 +1074,7 @@ public class GamePlay : MonoBehaviour {
 			ReceiverName = dataObject.GetUtfString("recieverName");
 			if(MyInfo.My_UserName.Equals(dataObject.GetUtfString("recieverName"))) {
 				SideShowPopUp.SetActive(true);
-				SideShowPopUp.GetComponent<SideShowPopUp>().ShowSideShow(dataObject.GetInt("senderId"), dataObject.GetInt("recieverId"), dataObject.GetInt("requestId"), dataObject.GetUtfString("senderName") + "is asking for  side show?", dataObject.GetInt("turnTime"));
+				SideShowPopUp.GetComponent<SideShowPopUp>().ShowSideShow(dataObject.GetInt("senderId"), dataObject.GetInt("recieverId"), dataObject.GetInt("requestId"), dataObject.GetUtfString("senderName") + " is asking for side show?", dataObject.GetInt("turnTime"));
 			} else {
 				ShowMessagePopUp(dataObject.GetUtfString("senderName") + " requested " + dataObject.GetUtfString("recieverName") + " for side show", false, 0);
 			}
