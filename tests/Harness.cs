@@ -36,13 +36,15 @@ public abstract class Harness : IDisposable
     /// <summary>Starts the server with these replies and loads the scene, all state fresh.</summary>
     protected void Start(string scene, string replies = "{}")
     {
+        // The last scene and its listeners go first, so the last connection's loss reaches no one.
+        Engine.Reset();
+        foreach (var (field, value) in statics) field.SetValue(null, value);
         if (SFS_Online.sfs.IsConnected)
         {
             SFS_Online.sfs.Disconnect();
             Until(() => !SFS_Online.sfs.IsConnected, 5, frames: false);
         }
         SFS_Online.sfs.ProcessEvents();
-        Engine.Reset();
         foreach (var (field, value) in statics) field.SetValue(null, value);
         Server = new StandInServer(replies);
         Server.Start(sfsPort, httpPort);

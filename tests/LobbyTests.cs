@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text.Json;
 using OnePF;
 using UnityEngine;
+using UnityEngine.UI;
 
 public class LobbyTests : Harness
 {
@@ -114,9 +115,10 @@ public class LobbyTests : Harness
     public void PrivateTableIsCreated()
     {
         Enter(null, On("CreatePrivateTable", P("dbResult", true, "createPrivateRoomStatus", "Table created", "tableName", "P7")));
+        Text toast = MessageManager.instance.toastText; // the lobby's, gone with it when the table loads
         Call("PrivateTable.OnClickCreatePrivateTable");
-        Until(() => Toast == "Table created");
         AtTable("P7", ZoneManager.Private_Table_GamePlay_Zone);
+        Assert.Equal("Table created", toast.text);
         Assert.Contains("\"bootAmt\":{\"int\":0}", Received("CreatePrivateTable")[0]);
     }
 
@@ -142,10 +144,11 @@ public class LobbyTests : Harness
         Assert.Equal(new[] { false, false, true, true }, Find<NoLimit>().Loks.Select(l => l.activeSelf));
         Call("NoLimit.OnSelectBootAmount", "2");
         Assert.Equal("Insufficient amount to this boot", Toast);
+        Text toast = MessageManager.instance.toastText;
         Call("NoLimit.OnSelectBootAmount", "1");
         AtTable("N1", ZoneManager.PlayNow_Table_GamePlay_Zone);
         Assert.Contains("\"bootAmt\":{\"int\":1000}", Received("CreatePrivateTable")[0]);
-        Assert.Equal("Insufficient amount to this boot", Toast);
+        Assert.Equal("Insufficient amount to this boot", toast.text); // no toast for a room that exists
     }
 
     [Fact]
