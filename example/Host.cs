@@ -88,10 +88,16 @@ public static class Host
     {
         string[] parts = target.Split('.');
         MonoBehaviour component = Find(parts[0]);
-        MethodInfo method = component.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
-            .First(m => m.Name == parts[1] && m.GetParameters().Length == args.Length);
-        object[] values = method.GetParameters().Select((p, i) => Argument(args[i], p.ParameterType)).ToArray();
-        return method.Invoke(component, values);
+        // The first overload the arguments fit, e.g. OnClickProfile 2 (a number) or OnClickProfile Avatar2/Frame (an Image).
+        foreach (MethodInfo method in component.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
+            .Where(m => m.Name == parts[1] && m.GetParameters().Length == args.Length))
+        {
+            object[] values;
+            try { values = method.GetParameters().Select((p, i) => Argument(args[i], p.ParameterType)).ToArray(); }
+            catch (Exception e) when (e is FormatException || e is InvalidOperationException || e is InvalidCastException) { continue; }
+            return method.Invoke(component, values);
+        }
+        throw new ArgumentException("no " + target + " taking " + string.Join(" ", args));
     }
 
     /// <summary>A text, number, or the object a button passes, named by the end of its path (e.g. Seat2/Sit).</summary>

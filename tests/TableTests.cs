@@ -303,6 +303,26 @@ public class TableTests : Harness
     }
 
     [Fact]
+    public void MenuAtAPrivateTableAndSoundSettingsOnEnable()
+    {
+        Enter(("join:T1", new[] { Info().Replace("\"isPrivateTable\":{\"bool\":false}", "\"isPrivateTable\":{\"bool\":true}"), Players() }));
+        Seated();
+        Find<MenuScreen>().gameObject.SetActive(true); // the menu button shows it
+        Assert.False(Find<MenuScreen>().SwitchTableButton.interactable);
+        Call("MenuScreen.OnClickExitToLoby");
+        Assert.True(Find<Teen_Patti>().ReallywantExit.activeSelf);
+        Call("MenuScreen.OnClickNoForConfirmation");
+        Assert.False(Find<Teen_Patti>().ReallywantExit.activeSelf);
+
+        PlayerPrefs.SetInt("IsSoundOn", 0);
+        PlayerPrefs.SetInt("IsVibrationOn", 0);
+        GamePlay table = Find<GamePlay>();
+        table.enabled = false;
+        table.enabled = true;
+        Assert.True(table.audiosource.mute && table.audiosource1.mute && !MyInfo.IsVibrationOn);
+    }
+
+    [Fact]
     public void ServerEventsTakeThePlayerOffTheTable()
     {
         Enter(("join:T1", new[] { Info(), Players(null, 2, "3", "lowFundPlayers:utf[]", new[] { "Ann" }) }), Leave);
