@@ -20,7 +20,6 @@ public class EffectsTests : Harness
         Assert.True(toast.activeSelf && Toast == "Saved");
         Until(() => !toast.activeSelf, 1);
 
-        Server.Stop();
         Start("Lobby");
         PopupAnimator popup = Find<PopupAnimator>();
         Call("PopupAnimator.ShowPopUpAnimation");

@@ -33,9 +33,11 @@ public abstract class Harness : IDisposable
         }
     }
 
-    /// <summary>Starts the server with these replies and loads the scene, all state fresh.</summary>
-    protected void Start(string scene, string replies = "{}")
+    /// <summary>Starts the server with these replies and loads the scene, all state fresh; before runs just ahead of
+    /// the load (what earlier scenes would have left, e.g. the login's statics).</summary>
+    protected void Start(string scene, string replies = "{}", Action before = null)
     {
+        Server?.Stop();
         // The last scene and its listeners go first, so the last connection's loss reaches no one.
         Engine.Reset();
         foreach (var (field, value) in statics) field.SetValue(null, value);
@@ -56,6 +58,7 @@ public abstract class Harness : IDisposable
         SFS.databaseAddress = "http://127.0.0.1:" + httpPort;
         Console.SetOut(Output);
         Scenes.RegisterAll();
+        before?.Invoke();
         Engine.LoadScene(scene);
     }
 

@@ -23,12 +23,13 @@ public class LobbyTests : Harness
     /// <summary>Logs "Neo" (id 42) into the lobby as the login would: its statics and prefs set, then the scene loaded.</summary>
     void Enter(Action login = null, params string[] replies)
     {
-        Start("-", "{" + string.Join(", ", replies) + "}");
-        MyInfo.My_UserName = "Neo";
-        MyInfo.My_UserID = 42;
-        MyInfo.BonusRemaingTime = 3725;
-        login?.Invoke();
-        Engine.LoadScene("Lobby");
+        Start("Lobby", "{" + string.Join(", ", replies) + "}", () =>
+        {
+            MyInfo.My_UserName = "Neo";
+            MyInfo.My_UserID = 42;
+            MyInfo.BonusRemaingTime = 3725;
+            login?.Invoke();
+        });
         Until(() => Received("GetUserDetails").Count > 0, 30);
     }
 

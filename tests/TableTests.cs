@@ -35,18 +35,15 @@ public class TableTests : Harness
     /// <summary>Ann at table T1 as the lobby leaves her: connected, in the lobby room, the table's zone and name set.</summary>
     void Enter(params (string key, string[] messages)[] replies)
     {
-        Engine.Reset(); // the last table stops listening, then its connection's loss is taken in
-        SFS_Online.sfs.Disconnect();
-        Until(() => { SFS_Online.sfs.ProcessEvents(); return !SFS.connectedToServer; }, 5, frames: false);
-        Server?.Stop();
-        Start("-", File(replies));
-        MyInfo.My_UserName = "Ann";
-        MyInfo.My_UserID = 42;
-        ZoneManager.GamePlay_Zone = ZoneManager.PlayNow_Table_GamePlay_Zone;
-        LobbyServer.tableName = "T1";
-        SFS.Connect(() => SFS.Login("Ann", "", ZoneManager.Lobby_Zone, () => SFS.SwitchRoom(ZoneManager.LobbyRoom)));
-        Until(() => SFS.currentRoom != null);
-        Engine.LoadScene("GamePlay");
+        Start("GamePlay", File(replies), () =>
+        {
+            MyInfo.My_UserName = "Ann";
+            MyInfo.My_UserID = 42;
+            ZoneManager.GamePlay_Zone = ZoneManager.PlayNow_Table_GamePlay_Zone;
+            LobbyServer.tableName = "T1";
+            SFS.Connect(() => SFS.Login("Ann", "", ZoneManager.Lobby_Zone, () => SFS.SwitchRoom(ZoneManager.LobbyRoom)));
+            Until(() => SFS.currentRoom != null);
+        });
         Joined("T1");
     }
 
