@@ -47,7 +47,7 @@ public abstract class Harness : IDisposable
             Until(() => !SFS_Online.sfs.IsConnected, 5, frames: false);
         }
         SFS_Online.sfs.ProcessEvents();
-        foreach (var (field, value) in statics) field.SetValue(null, value);
+        foreach (var (field, value) in statics) field.SetValue(null, value); // again: the loss's handling sets flags
         Server = new StandInServer(replies);
         Server.Start(sfsPort, httpPort);
         sfsPort = Server.SfsPort;
