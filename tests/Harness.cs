@@ -38,16 +38,11 @@ public abstract class Harness : IDisposable
     protected void Start(string scene, string replies = "{}", Action before = null)
     {
         Server?.Stop();
-        // The last scene and its listeners go first, so the last connection's loss reaches no one.
+        // The last scene and its client go: the last connection's loss stays in the old client's queue, read by no one.
         Engine.Reset();
+        SFS_Online.sfs.Disconnect();
         foreach (var (field, value) in statics) field.SetValue(null, value);
-        if (SFS_Online.sfs.IsConnected)
-        {
-            SFS_Online.sfs.Disconnect();
-            Until(() => !SFS_Online.sfs.IsConnected, 5, frames: false);
-        }
-        SFS_Online.sfs.ProcessEvents();
-        foreach (var (field, value) in statics) field.SetValue(null, value); // again: the loss's handling sets flags
+        SFS_Online.sfs = (Sfs2X.SmartFox)typeof(SFS_Online).GetMethod("NewClient", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
         Server = new StandInServer(replies);
         Server.Start(sfsPort, httpPort);
         sfsPort = Server.SfsPort;
