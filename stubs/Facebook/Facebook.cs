@@ -11,12 +11,10 @@ namespace Facebook.Unity
     public delegate void HideUnityDelegate(bool isUnityShown);
     public delegate void FacebookDelegate<T>(T result) where T : IResult;
 
-    public enum HttpMethod { GET, POST, DELETE }
+    public enum HttpMethod { GET }
 
     public interface IResult
     {
-        string Error { get; }
-        bool Cancelled { get; }
         IDictionary<string, object> ResultDictionary { get; }
     }
     public interface ILoginResult : IResult { }
@@ -33,8 +31,6 @@ namespace Facebook.Unity
     {
         class Result : ILoginResult, IGraphResult
         {
-            public string Error { get; set; }
-            public bool Cancelled { get; set; }
             public IDictionary<string, object> ResultDictionary { get; set; } = new Dictionary<string, object>();
             public Texture2D Texture => null;
         }
@@ -57,7 +53,7 @@ namespace Facebook.Unity
             {
                 account = null;
                 AccessToken.CurrentAccessToken = null;
-                callback?.Invoke(new Result { Cancelled = true });
+                callback?.Invoke(new Result());
                 return;
             }
             string[] parts = user.Split(',');
@@ -67,13 +63,12 @@ namespace Facebook.Unity
             callback?.Invoke(new Result());
         }
 
+        // Answers /me and /me/likes for the signed-in account; anything else (the picture too) comes back empty.
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
         {
             var r = new Result();
             string path = query.Split('?')[0].TrimEnd('/');
-            if (account == null)
-                r.Error = "Stand-in: not logged in";
-            else if (path == "/me")
+            if (account != null && path == "/me")
             {
                 r.ResultDictionary["id"] = account[0];
                 r.ResultDictionary["first_name"] = account[1];
@@ -81,12 +76,8 @@ namespace Facebook.Unity
                 r.ResultDictionary["name"] = (account[1] + " " + account[2]).Trim();
                 r.ResultDictionary["email"] = account[3];
             }
-            else if (path == "/me/picture")
-                r.Error = "Stand-in: no profile picture";
-            else if (path.StartsWith("/me/likes"))
+            else if (account != null && path.StartsWith("/me/likes"))
                 r.ResultDictionary["data"] = new List<object>();
-            else
-                r.Error = "Stand-in: unknown graph path " + path;
             callback?.Invoke(r);
         }
     }

@@ -1,5 +1,5 @@
 // Stand-in for the OpenIAB in-app billing plugin (OnePF): a plain billing stand-in, no store, nothing paid.
-// Billing is supported, the inventory is empty and every purchase fails (code 6, never 7 "already owned").
+// The inventory is empty and every purchase fails (code 6, never 7 "already owned").
 // Only a test can make purchases succeed, by setting OpenIAB.StandInPaid = true in its own code.
 // Events are raised at once, on the caller's thread.
 using System;
@@ -40,21 +40,14 @@ namespace OnePF
 
     public static class OpenIABEventManager
     {
-        public static event Action billingSupportedEvent;
-        public static event Action<string> billingNotSupportedEvent;
         public static event Action<Inventory> queryInventorySucceededEvent;
         public static event Action<string> queryInventoryFailedEvent;
         public static event Action<Purchase> purchaseSucceededEvent;
         public static event Action<int, string> purchaseFailedEvent;
-        public static event Action<Purchase> consumePurchaseSucceededEvent;
-        public static event Action<string> consumePurchaseFailedEvent;
 
-        internal static void BillingSupported() => billingSupportedEvent?.Invoke();
         internal static void InventoryReady(Inventory inv) => queryInventorySucceededEvent?.Invoke(inv);
         internal static void Purchased(Purchase p) => purchaseSucceededEvent?.Invoke(p);
         internal static void PurchaseFailed(int code, string message) => purchaseFailedEvent?.Invoke(code, message);
-        internal static void Consumed(Purchase p) => consumePurchaseSucceededEvent?.Invoke(p);
-        internal static void ConsumeFailed(string message) => consumePurchaseFailedEvent?.Invoke(message);
     }
 
     public static class OpenIAB
@@ -66,7 +59,7 @@ namespace OnePF
 
         public static void mapSku(string sku, string storeName, string storeSku) { }
 
-        public static void init(Options options) => OpenIABEventManager.BillingSupported();
+        public static void init(Options options) { }
 
         public static void queryInventory() => OpenIABEventManager.InventoryReady(new Inventory());
 
@@ -87,10 +80,6 @@ namespace OnePF
             });
         }
 
-        public static void consumeProduct(Purchase purchase)
-        {
-            if (StandInPaid) OpenIABEventManager.Consumed(purchase);
-            else OpenIABEventManager.ConsumeFailed("Stand-in billing: nothing owned to consume");
-        }
+        public static void consumeProduct(Purchase purchase) { }
     }
 }

@@ -38,52 +38,18 @@ namespace Sfs2X.Entities.Data
 
     public interface ISFSObject
     {
-        bool ContainsKey(string key);
-        string[] GetKeys();
-        int Size();
-        SFSDataWrapper GetData(string key);
-        bool RemoveElement(string key);
-        string GetDump();
         string ToJson();
-        bool GetBool(string key);
-        int GetInt(string key);
-        long GetLong(string key);
-        double GetDouble(string key);
-        string GetUtfString(string key);
-        bool[] GetBoolArray(string key);
-        int[] GetIntArray(string key);
-        long[] GetLongArray(string key);
-        double[] GetDoubleArray(string key);
-        string[] GetUtfStringArray(string key);
-        ISFSObject GetSFSObject(string key);
-        ISFSArray GetSFSArray(string key);
-        void PutBool(string key, bool val);
-        void PutInt(string key, int val);
-        void PutLong(string key, long val);
-        void PutDouble(string key, double val);
-        void PutUtfString(string key, string val);
-        void PutBoolArray(string key, bool[] val);
-        void PutIntArray(string key, int[] val);
-        void PutLongArray(string key, long[] val);
-        void PutDoubleArray(string key, double[] val);
-        void PutUtfStringArray(string key, string[] val);
-        void PutSFSObject(string key, ISFSObject val);
-        void PutSFSArray(string key, ISFSArray val);
     }
 
     public class SFSObject : ISFSObject
     {
         private readonly Dictionary<string, SFSDataWrapper> map = new Dictionary<string, SFSDataWrapper>();
 
-        public static SFSObject NewInstance() => new SFSObject();
-        public static SFSObject NewFromJsonData(string json) => SFSJson.ToObject(JsonNode.Parse(json).AsObject());
         public string ToJson() => SFSJson.FromObject(this).ToJsonString();
 
         public bool ContainsKey(string key) => map.ContainsKey(key);
         public string[] GetKeys() => map.Keys.ToArray();
-        public int Size() => map.Count;
         public SFSDataWrapper GetData(string key) => map.TryGetValue(key, out var w) ? w : null;
-        public bool RemoveElement(string key) => map.Remove(key);
         public void Put(string key, SFSDataWrapper val) => map[key] = val;
         private T Get<T>(string key) => map.TryGetValue(key, out var w) ? w.As<T>() : default;
         private void Put(string key, SFSDataType type, object val) => map[key] = new SFSDataWrapper(type, val);
@@ -95,23 +61,16 @@ namespace Sfs2X.Entities.Data
         public string GetUtfString(string key) => Get<string>(key);
         public bool[] GetBoolArray(string key) => Get<bool[]>(key);
         public int[] GetIntArray(string key) => Get<int[]>(key);
-        public long[] GetLongArray(string key) => Get<long[]>(key);
         public double[] GetDoubleArray(string key) => Get<double[]>(key);
         public string[] GetUtfStringArray(string key) => Get<string[]>(key);
-        public ISFSObject GetSFSObject(string key) => Get<ISFSObject>(key);
-        public ISFSArray GetSFSArray(string key) => Get<ISFSArray>(key);
 
         public void PutBool(string key, bool val) => Put(key, SFSDataType.BOOL, val);
         public void PutInt(string key, int val) => Put(key, SFSDataType.INT, val);
-        public void PutLong(string key, long val) => Put(key, SFSDataType.LONG, val);
         public void PutDouble(string key, double val) => Put(key, SFSDataType.DOUBLE, val);
         public void PutUtfString(string key, string val) => Put(key, SFSDataType.UTF_STRING, val);
-        public void PutBoolArray(string key, bool[] val) => Put(key, SFSDataType.BOOL_ARRAY, val);
         public void PutIntArray(string key, int[] val) => Put(key, SFSDataType.INT_ARRAY, val);
-        public void PutLongArray(string key, long[] val) => Put(key, SFSDataType.LONG_ARRAY, val);
         public void PutDoubleArray(string key, double[] val) => Put(key, SFSDataType.DOUBLE_ARRAY, val);
         public void PutUtfStringArray(string key, string[] val) => Put(key, SFSDataType.UTF_STRING_ARRAY, val);
-        public void PutSFSObject(string key, ISFSObject val) => Put(key, SFSDataType.SFS_OBJECT, val);
         public void PutSFSArray(string key, ISFSArray val) => Put(key, SFSDataType.SFS_ARRAY, val);
 
         // One "(type) key: value" line per entry; nested objects and arrays indented inside braces.
@@ -126,39 +85,13 @@ namespace Sfs2X.Entities.Data
         internal IEnumerable<KeyValuePair<string, SFSDataWrapper>> Entries => map;
     }
 
-    public interface ISFSArray : IEnumerable
-    {
-        int Size();
-        void Add(SFSDataWrapper val);
-        SFSDataWrapper GetWrappedElementAt(int index);
-        object GetElementAt(int index);
-        string GetDump();
-    }
+    public interface ISFSArray : IEnumerable { }
 
     public class SFSArray : ISFSArray
     {
         private readonly List<SFSDataWrapper> list = new List<SFSDataWrapper>();
-        public static SFSArray NewInstance() => new SFSArray();
-        public int Size() => list.Count;
         public void Add(SFSDataWrapper val) => list.Add(val);
-        public void AddBool(bool val) => Add(new SFSDataWrapper(SFSDataType.BOOL, val));
-        public void AddInt(int val) => Add(new SFSDataWrapper(SFSDataType.INT, val));
-        public void AddLong(long val) => Add(new SFSDataWrapper(SFSDataType.LONG, val));
-        public void AddDouble(double val) => Add(new SFSDataWrapper(SFSDataType.DOUBLE, val));
-        public void AddUtfString(string val) => Add(new SFSDataWrapper(SFSDataType.UTF_STRING, val));
-        public void AddSFSObject(ISFSObject val) => Add(new SFSDataWrapper(SFSDataType.SFS_OBJECT, val));
-        public SFSDataWrapper GetWrappedElementAt(int index) => list[index];
-        public object GetElementAt(int index) => list[index].Data;
         public IEnumerator GetEnumerator() => list.Select(w => w.Data).GetEnumerator();
-
-        public string GetDump()
-        {
-            var sb = new StringBuilder();
-            SFSJson.Dump(sb, list.Select((w, i) => (i.ToString(), w)), "[", "]", "");
-            return sb.ToString();
-        }
-
-        public override string ToString() => GetDump();
         internal IEnumerable<SFSDataWrapper> Items => list;
     }
 

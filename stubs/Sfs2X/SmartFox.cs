@@ -14,7 +14,6 @@ using Sfs2X.Entities;
 using Sfs2X.Entities.Data;
 using Sfs2X.Entities.Managers;
 using Sfs2X.Requests;
-using Sfs2X.Util;
 
 namespace Sfs2X.Core
 {
@@ -74,12 +73,8 @@ namespace Sfs2X.Entities.Managers
 
 namespace Sfs2X.Util
 {
-    public class ConfigData
-    {
-        public string Host { get; set; } = "127.0.0.1";
-        public int Port { get; set; } = 9933;
-        public string Zone { get; set; } = "";
-    }
+    // The scripts import this namespace only.
+    public class ConfigData { }
 }
 
 namespace Sfs2X.Logging
@@ -100,13 +95,10 @@ namespace Sfs2X
         private Link link;
 
         public SmartFox() { }
-        public SmartFox(bool debug) { }
         public bool IsConnected { get { lock (gate) return link?.Out != null; } }
         public User MySelf { get; private set; }
         public Room LastJoinedRoom { get; set; }
-        public string CurrentZone { get; private set; }
         public IUserManager UserManager => users;
-        public ConfigData Config { get; private set; }
 
         public void AddEventListener(string eventType, EventListenerDelegate listener)
         {
@@ -114,21 +106,12 @@ namespace Sfs2X
             listeners[eventType] = d + listener;
         }
 
-        public void RemoveEventListener(string eventType, EventListenerDelegate listener)
-        {
-            if (listeners.TryGetValue(eventType, out var d)) listeners[eventType] = d - listener;
-        }
-
-        public void RemoveAllEventListeners() => listeners.Clear();
-
         // Dispatches the queued events, in arrival order, on the calling thread.
         public void ProcessEvents()
         {
             while (queue.TryDequeue(out var evt))
                 if (listeners.TryGetValue(evt.Type, out var d)) d?.Invoke(evt);
         }
-
-        public void Connect(ConfigData config) { Config = config; Connect(config.Host, config.Port); }
 
         // Connects in the background; CONNECTION {"success": bool} follows.
         public void Connect(string host, int port)
@@ -183,7 +166,7 @@ namespace Sfs2X
             Queue(SFSEvent.CONNECTION_LOST, "reason", l.Manual ? "manual" : l.Bye ?? "unknown");
         }
 
-        private void ResetSession() { MySelf = null; users.Me = null; LastJoinedRoom = null; CurrentZone = null; }
+        private void ResetSession() { MySelf = null; users.Me = null; LastJoinedRoom = null; }
 
         private void Receive(Link l, JsonObject m)
         {
@@ -194,7 +177,7 @@ namespace Sfs2X
             {
                 case "login":
                     var me = new User((int)m["uid"], (string)m["user"], true);
-                    MySelf = users.Me = me; CurrentZone = (string)m["zone"];
+                    MySelf = users.Me = me;
                     Queue(SFSEvent.LOGIN, "user", me, "data", Data(m));
                     break;
                 case "logout":
