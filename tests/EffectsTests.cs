@@ -106,7 +106,7 @@ public class EffectsTests : Harness
     [Fact]
     public void DownloadedPictureShowsAndIsCached()
     {
-        Start("Lobby", Replies(("http:/pic.png", "\"picture bytes\"")));
+        Start("Lobby", "{\"http:/pic.png\": \"picture bytes\"}");
         const string url = "http://pics.test/pic.png";
         Image image = Find<PopupAnimator>().GetComponent<Image>();
         image.enabled = false;
@@ -124,7 +124,7 @@ public class EffectsTests : Harness
     [Fact]
     public void RestPostCallsBackWithTextOrError()
     {
-        Start("Lobby", Replies(("http:/api/save", "\"saved\"")));
+        Start("Lobby", "{\"http:/api/save\": \"saved\"}");
         var got = new List<string>();
         var form = new WWWForm();
         form.AddField("name", "ann");

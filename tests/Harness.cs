@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Text.Json;
 using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
@@ -99,10 +100,13 @@ public abstract class Harness : IDisposable
         Server.Log.Where(l => l.StartsWith("recv") && l.Contains("\"cmd\":\"" + cmd + "\""))
             .Select(l => Regex.Match(l, "\"p\":(.*)\\}$").Groups[1].Value).ToList();
 
-    /// <summary>A reply file: an extension command's value is the params of one answer of the same command,
-    /// any other key's value (join:, http:) stands as it is.</summary>
-    protected static string Replies(params (string key, string value)[] replies) =>
-        "{" + string.Join(",", replies.Select(r => r.key.Contains(':')
-            ? $"\"{r.key}\": {r.value}"
-            : $"\"{r.key}\": [[{{\"cmd\": \"{r.key}\", \"params\": {r.value}}}]]")) + "}";
+    /// <summary>Typed params from name, value pairs (bool, int, double, string, int[], string[]).</summary>
+    protected static string P(params object[] kv) => "{" + string.Join(", ", Enumerable.Range(0, kv.Length / 2).Select(i =>
+        $"\"{kv[2 * i]}\": {{\"{kv[2 * i + 1] switch { bool => "bool", int => "int", double => "double", int[] => "int[]", string[] => "utf[]", _ => "utf" }}\": {JsonSerializer.Serialize(kv[2 * i + 1])}}}")) + "}";
+
+    /// <summary>A reply-file entry: the command's n-th request gets the n-th answer (the last repeats); an answer
+    /// "$reason" closes the connection with that reason instead.</summary>
+    protected static string On(string cmd, params string[] answers) => $"\"{cmd}\": [" + string.Join(", ", answers.Select(a => a.StartsWith("$")
+        ? $"[{{\"cmd\": \"$disconnect\", \"params\": {P("reason", a.Substring(1))}}}]"
+        : $"[{{\"cmd\": \"{cmd}\", \"params\": {a}}}]")) + "]";
 }

@@ -1,7 +1,6 @@
 // Jobs 8-25: the lobby.
 using System;
 using System.Linq;
-using System.Text.Json;
 using OnePF;
 using UnityEngine;
 using UnityEngine.UI;
@@ -9,16 +8,6 @@ using UnityEngine.UI;
 public class LobbyTests : Harness
 {
     static readonly string Details = P("dbResult", true, "game_money", 25000.0, "bullets", 7);
-
-    /// <summary>Typed params from name, value pairs (bool, int, double, string, int[], string[]).</summary>
-    static string P(params object[] kv) => "{" + string.Join(", ", Enumerable.Range(0, kv.Length / 2).Select(i =>
-        $"\"{kv[2 * i]}\": {{\"{kv[2 * i + 1] switch { bool => "bool", int => "int", double => "double", int[] => "int[]", string[] => "utf[]", _ => "utf" }}\": {JsonSerializer.Serialize(kv[2 * i + 1])}}}")) + "}";
-
-    /// <summary>A reply-file entry: the command's n-th request gets the n-th answer (the last repeats); an answer
-    /// "$reason" closes the connection with that reason instead.</summary>
-    static string On(string cmd, params string[] answers) => $"\"{cmd}\": [" + string.Join(", ", answers.Select(a => a.StartsWith("$")
-        ? $"[{{\"cmd\": \"$disconnect\", \"params\": {P("reason", a.Substring(1))}}}]"
-        : $"[{{\"cmd\": \"{cmd}\", \"params\": {a}}}]")) + "]";
 
     /// <summary>Logs "Neo" (id 42) into the lobby as the login would: its statics and prefs set, then the scene loaded.</summary>
     void Enter(Action login = null, params string[] replies)

@@ -14,10 +14,6 @@ public class StartTests : Harness
         Until(() => Engine.CurrentScene == "Login" && SFS.loggedIn);
     }
 
-    /// <summary>Rounds of one answer each to that command.</summary>
-    static string Rounds(string cmd, params string[] answers) =>
-        $"\"{cmd}\": [" + string.Join(",", answers.Select(p => $"[{{\"cmd\": \"{cmd}\", \"params\": {{{p}}}}}]")) + "]";
-
     const string Accepted = "\"loginStatus\": {\"bool\": true}, \"userName\": \"$userName\", \"userId\": {\"int\": 7}, " +
         "\"currentChips\": {\"double\": 500}, \"totalBullets\": {\"int\": 2}, \"registerfrom\": \"$registerfrom\", \"alreadyLoggedIn\": {\"bool\": false}, ";
 
@@ -45,8 +41,8 @@ public class StartTests : Harness
     public void GuestLoginShowsEachRefusalThenEntersLobby()
     {
         string[] refusals = { "user_account_deleted", "inactive_user", "not_register", "email_block", "ip_block", "other" };
-        ToLogin(Rounds("SocialMediaLogin", refusals.Select(m => $"\"loginStatus\": {{\"bool\": false}}, \"message\": {{\"utf\": \"{m}\"}}")
-            .Append(Accepted + "\"userAvtar\": {\"utf\": \"0\"}").ToArray()));
+        ToLogin(On("SocialMediaLogin", refusals.Select(m => P("loginStatus", false, "message", m))
+            .Append("{" + Accepted + "\"userAvtar\": {\"utf\": \"0\"}}").ToArray()));
         foreach (string toast in new[] { "Your account is deleted! contact admin.", "Your account is inactive! contact admin.",
             "Your account is not registered! contact admin.", "Your account is block! contact admin.", "Your account is block! contact admin.",
             "Login failed. Please try later." })
@@ -64,7 +60,7 @@ public class StartTests : Harness
     [Fact]
     public void FacebookLoginCancelledThenEntersLobby()
     {
-        ToLogin(Rounds("SocialMediaLogin", Accepted + "\"userAvtar\": {\"utf\": \"https://graph.facebook.com/42/picture\"}"));
+        ToLogin(On("SocialMediaLogin", "{" + Accepted + "\"userAvtar\": {\"utf\": \"https://graph.facebook.com/42/picture\"}}"));
         try
         {
             Environment.SetEnvironmentVariable("FB_STANDIN_USER", null);
@@ -81,7 +77,7 @@ public class StartTests : Harness
     [Fact]
     public void PasswordLoginRefusedHidesLoaderThenEntersLobby()
     {
-        ToLogin(Rounds("Login", "\"loginStatus\": {\"bool\": false}", "\"loginStatus\": {\"bool\": true}, \"userId\": {\"int\": 7}"),
+        ToLogin(On("Login", P("loginStatus", false), P("loginStatus", true, "userId", 7)),
             "\"http:/teenpatti_web/index.php/Web_service/passwordency\": \"\\ufeff\\\"xk9\\\"\"");  // as PHP with a BOM
         Assert.Contains(Server.Log, l => l.Contains("\"zone\":\"Tpatti_login\""));
         Host.Set("LoginServerBackup.userName", "ann");
