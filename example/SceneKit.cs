@@ -83,7 +83,7 @@ public static partial class Scenes
         if (type == typeof(Sprite)) return Blank(field.Name);
         if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
         if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
-        if (type.IsSerializable && type.Assembly == typeof(SFS).Assembly && !type.IsSubclassOf(typeof(Component))) return Activator.CreateInstance(type);
+        if (type.IsDefined(typeof(SerializableAttribute), false) && type.Assembly == typeof(SFS).Assembly && !type.IsSubclassOf(typeof(Component))) return Activator.CreateInstance(type);
         if (type == typeof(GameObject)) return Child(owner.gameObject, field.Name, false);
         if (type == typeof(Transform)) return Child(owner.gameObject, field.Name).transform;
         if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract) return null;

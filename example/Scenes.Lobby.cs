@@ -61,7 +61,6 @@ public static partial class Scenes
         Add<ClaimReferral>(root, "ClaimReferral", false);
         Effects(root);
         Finish(root);
-        // Firebase keeps itself across scenes (made by the splash); a lobby started on its own makes it the same way.
-        if (FirebasePushNotification.instance == null) new GameObject("FirebasePushNotification").AddComponent<FirebasePushNotification>();
+        PushNotifications();
     }
 }

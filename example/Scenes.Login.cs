@@ -12,7 +12,13 @@ public static partial class Scenes
         Add<SFSManager>(root, "SFSManager");
         Add<SplashServerBackup>(root, "SplashServer");
         Finish(root);
-        // Firebase keeps itself across scenes, which Unity allows only for a root object.
+        PushNotifications();
+    }
+
+    /// <summary>Firebase keeps itself across scenes, which Unity allows only for a root object: the first scene that
+    /// needs it (the splash, or a lobby started on its own) makes it.</summary>
+    static void PushNotifications()
+    {
         if (FirebasePushNotification.instance == null) new GameObject("FirebasePushNotification").AddComponent<FirebasePushNotification>();
     }
 

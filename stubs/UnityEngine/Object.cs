@@ -127,12 +127,7 @@ namespace UnityEngine
             tr = rt;
         }
 
-        public T GetComponent<T>()
-        {
-            foreach (Component c in components)
-                if (c is T found) return found;
-            return default;
-        }
+        public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 
         public Component GetComponent(Type type)
         {
