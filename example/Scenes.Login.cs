@@ -38,6 +38,7 @@ public static partial class Scenes
         login.splashServer = Add<SplashServerBackup>(root, "SplashServer", false);
         login.Loder = loader;
         login.LoaderText = Add<Text>(loader, "LoaderText");
+        login.MultiLogin_User_Pop_Up = Child(root, "MultiLogin_User_Pop_Up", false);
         Add<Login>(root, "Login").Loader = loader;
         Add<SetVersion>(root, "Version").gameObject.AddComponent<Text>();
         Add<DummyUITest>(root, "DummyUITest");

@@ -190,6 +190,7 @@ public class Lobby : MonoBehaviour
             IsProfileDownloading = false;
             www.LoadImageIntoTexture(texture);
             MyInfo.MyProfileImage = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(.5f, .5f));
+            UpdateProfileImage();
         }
     }
     public void OnPlayNowButtonClick()

@@ -323,7 +323,15 @@ public class LoginServer : MonoBehaviour
                 }
             }
 
-            GetPlayerDetails();
+            if (IsplayerAlReadyLogin)
+            {
+                Loder.SetActive(false);
+                MultiLogin_User_Pop_Up.SetActive(true);
+            }
+            else
+            {
+                GetPlayerDetails();
+            }
         }
         else
         {

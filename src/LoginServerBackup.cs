@@ -126,6 +126,8 @@ public class LoginServerBackup : MonoBehaviour
 
         if (loginStatus)
         {
+            MyInfo.My_UserID = userId;
+            MyInfo.My_UserName = userName.text;
             SceneManager.LoadScene("Lobby");
         }
         else

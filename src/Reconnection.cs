@@ -107,7 +107,8 @@ public class Reconnection : MonoBehaviour {
 
 	public void Reconnect ()
 	{
-		wasConnected = true;
+		// Offline: wait again; online again: go through the reconnected branch.
+		wasConnected = Application.internetReachability == NetworkReachability.NotReachable;
 		StartCoroutine ("CheckConnection");
 		reconnectPopup.SetActive (false);
 	}

@@ -683,6 +683,7 @@ public class Teen_Patti : MonoBehaviour {
 			if(LobbyServer.tableName == dataObject.GetUtfString("tableName"))
             {
 				GamePlay.instance.ShowMessagePopUp("You are already at same table", false);
+				HideMenu();
 			}
 			else
             {
@@ -695,6 +696,7 @@ public class Teen_Patti : MonoBehaviour {
 		else
 		{
 			GamePlay.instance.ShowMessagePopUp("glitch at server side ! try later...", false);
+			HideMenu();
 		}
 
 
@@ -705,6 +707,7 @@ public class Teen_Patti : MonoBehaviour {
 		if (dataObject.GetUtfString("dbResult") == "true") {
 			if (LobbyServer.tableName == dataObject.GetUtfString("tableName")) {
 				GamePlay.instance.ShowMessagePopUp("You are already at same table", false);
+				HideMenu();
 			}
 			else {
 				LobbyServer.tableName = dataObject.GetUtfString("tableName");
@@ -715,6 +718,7 @@ public class Teen_Patti : MonoBehaviour {
 		else
 		{
 			GamePlay.instance.ShowMessagePopUp("glitch at server side ! try later...", false);
+			HideMenu();
 		}
 	}
 	void LeaveRoomSuccessForRoomChange()

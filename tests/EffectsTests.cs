@@ -106,7 +106,8 @@ public class EffectsTests : Harness
     [Fact]
     public void DownloadedPictureShowsAndIsCached()
     {
-        Start("Lobby", "{\"http:/pic.png\": \"picture bytes\"}");
+        Start("Lobby", "{\"http:/pic.png\": \"picture bytes\", \"http:/me.png\": \"avatar bytes\"}", () => MyInfo.ImgUrl = "http://pics.test/me.png");
+        MyInfo.MyProfileImage = new Sprite(); // a picture arriving after the lobby shows: the avatar is fetched once and shown
         const string url = "http://pics.test/pic.png";
         Image image = Find<PopupAnimator>().GetComponent<Image>();
         image.enabled = false;
@@ -119,6 +120,9 @@ public class EffectsTests : Harness
         new DownloadImage.ToMaterial(url, material);
         Assert.True(image.sprite != null && material.mainTexture == DownloadImage.downloadedImages[url]);
         Assert.Single(Server.Log, l => l.Contains("GET " + url));
+        Until(() => Find<Lobby>().MyProfileImage.sprite != null);
+        Wait(1);
+        Assert.Single(Server.Log, l => l.Contains("GET http://pics.test/me.png"));
     }
 
     [Fact]

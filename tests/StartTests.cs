@@ -69,6 +69,7 @@ public class StartTests : Harness
             Environment.SetEnvironmentVariable("FB_STANDIN_USER", "42,Ann,Lee,ann@mail.example");
             Call("LoginServer.CallForFbLogin");
             InLobby("42");
+            Assert.NotNull(Find<Lobby>().MyProfileImage.sprite); // the Facebook picture
         }
         finally { Environment.SetEnvironmentVariable("FB_STANDIN_USER", null); }
         Assert.Contains("\"fname\":{\"utf\":\"Ann\"},\"lname\":{\"utf\":\"Lee\"},\"email\":{\"utf\":\"ann@mail.example\"}", Received("SocialMediaLogin").Single());
@@ -87,13 +88,24 @@ public class StartTests : Harness
         Assert.Contains(Server.Log, l => l.Contains("passwordency password=secret"));
         Assert.Contains("\"userName\":{\"utf\":\"ann\"},\"password\":{\"utf\":\"xk9\"}", Received("Login")[0]);
         Call("LoginServerBackup.OnLoginButtonClick");
-        Until(() => Engine.CurrentScene == "Lobby");
+        Until(() => Received("GetUserDetails").Count == 1 && Shows("userName \"ann\""));
+        Assert.Contains("\"userId\":{\"int\":7}", Received("GetUserDetails")[0]);
+    }
+
+    /// <summary>A guest login answered "already logged in": the prompt opens, the loader goes, the scene stays.</summary>
+    void ToMultiLoginPrompt()
+    {
+        ToLogin(On("SocialMediaLogin", "{" + Accepted.Replace("false", "true") + "\"userAvtar\": {\"utf\": \"1\"}}"));
+        Call("LoginServer.OnClickGuestButton");
+        Until(() => Shows("MultiLogin_User_Pop_Up") && !Shows("Logging in"));
+        Wait(1);
+        Assert.Equal("Login", Engine.CurrentScene);
     }
 
     [Fact]
     public void MultiLoginYesSendsDisconnectUserAndEntersLobby()
     {
-        ToLogin();
+        ToMultiLoginPrompt();
         Call("LoginServer.OnClickYesToContinue");
         Until(() => Engine.CurrentScene == "Lobby" && Received("DisconnectUser").Count == 1);
     }
@@ -101,7 +113,7 @@ public class StartTests : Harness
     [Fact]
     public void MultiLoginNoDisconnects()
     {
-        ToLogin();
+        ToMultiLoginPrompt();
         Call("LoginServer.OnClickNOToStop");
         Until(() => Server.Log.Contains("#1 disconnected"));
         Assert.False(SFS.connectedToServer);

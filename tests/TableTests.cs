@@ -273,7 +273,7 @@ public class TableTests : Harness
         Enter(Join(), ("QuickMatchRequest", new[] { Msg("QuickMatchRequest", "dbResult:utf", "true", "tableName:utf", "T1") }));
         Seated();
         Call("GamePlay.SwitchTablebuttonClick");
-        Until(() => Shows("You are already at same table"));
+        Until(() => Shows("You are already at same table") && !GamePlay.instance.Loader.activeSelf);
         Assert.Contains("\"previousTable\":{\"utf\":\"T1\"}", Received("QuickMatchRequest")[0]);
         Enter(("join:T1", new[] { Info("no_limit", 50), Players() }), Leave, ("join:T2", new[] { Info(boot: 100), Players() }),
             ("CreatePrivateTable", new[] { Msg("CreatePrivateTable", "dbResult:bool", true, "tableName:utf", "T2") }));
@@ -383,10 +383,11 @@ public class TableTests : Harness
     [Fact]
     public void ReconnectionShowsLoaderAndPopupAndFiresResume()
     {
-        bool resumed = false;
+        bool resumed = false, reconnected = false;
         Enter(Join());
         Seated();
         Reconnection.OnApplicationResumed += () => resumed = true;
+        Reconnection.OnInternetReconnected += () => reconnected = true;
         Engine.Pause(true);
         Engine.Pause(false);
         Assert.True(Shows("internetConnectionLoader"));
@@ -397,6 +398,9 @@ public class TableTests : Harness
         Call("Reconnection.Reconnect");
         Assert.False(Shows("reconnectPopup"));
         Until(() => Shows("reconnectPopup"), 33); // still offline: it waits again
+        Engine.Offline = false;
+        Call("Reconnection.Reconnect");
+        Until(() => reconnected && !Shows("internetConnectionLoader"), 5);
     }
 
     [Fact]

@@ -3,6 +3,7 @@
 // unset means the user cancels the login. Callbacks run at once, on the caller's thread.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Facebook.Unity
@@ -32,7 +33,7 @@ namespace Facebook.Unity
         class Result : ILoginResult, IGraphResult
         {
             public IDictionary<string, object> ResultDictionary { get; set; } = new Dictionary<string, object>();
-            public Texture2D Texture => null;
+            public Texture2D Texture { get; set; }
         }
 
         static string[] account; // id, first, last, email of the signed-in account
@@ -63,7 +64,8 @@ namespace Facebook.Unity
             callback?.Invoke(new Result());
         }
 
-        // Answers /me and /me/likes for the signed-in account; anything else (the picture too) comes back empty.
+        // Answers /me, /me/likes and /me/picture (a blank placeholder texture of the width and height asked) for the
+        // signed-in account; anything else comes back empty.
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
         {
             var r = new Result();
@@ -78,6 +80,11 @@ namespace Facebook.Unity
             }
             else if (account != null && path.StartsWith("/me/likes"))
                 r.ResultDictionary["data"] = new List<object>();
+            else if (account != null && path == "/me/picture")
+            {
+                var size = query.Split('?').Last().Split('&').Select(p => p.Split('=')).ToDictionary(p => p[0], p => p.Last());
+                r.Texture = new Texture2D(int.Parse(size["width"]), int.Parse(size["height"]));
+            }
             callback?.Invoke(r);
         }
     }
