@@ -1,6 +1,7 @@
 // The host's part of the card-game client: what Unity does (scenes, the frame loop, taps), run as a console
-// program. Commands on standard input: show, call <Component>.<Method> [args], set <Component>.<field> <text>,
-// key <KeyCode>, offline, online, pause, resume, wait <seconds>, quit.
+// program. Commands on standard input (run at the start of a frame, as taps are): show, call <Component>.<Method> [args]
+// or <object>.SetActive True|False, set <Component>.<field> <text>, key <KeyCode>, offline, online, pause, resume,
+// wait <seconds>, quit.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -34,15 +35,18 @@ public static class Host
         {
             if (scene != Engine.CurrentScene) Console.WriteLine("scene " + (scene = Engine.CurrentScene));
             double now = clock.Elapsed.TotalSeconds;
-            Engine.Frame((float)(now - frameStart));
-            frameStart = now;
-            while (now >= waitUntil && commands.TryTake(out string command))
+            bool quit = false;
+            Engine.Frame((float)(now - frameStart), () =>
             {
-                Console.WriteLine("> " + command);
-                if (command.Trim() == "quit") { Engine.Quit(); return; }
-                waitUntil = now + Run(command);
-            }
-            if (commands.IsCompleted && now >= waitUntil) { Engine.Quit(); return; }
+                while (!quit && now >= waitUntil && commands.TryTake(out string command))
+                {
+                    Console.WriteLine("> " + command);
+                    if (command.Trim() == "quit") quit = true;
+                    else waitUntil = now + Run(command);
+                }
+            });
+            frameStart = now;
+            if (quit || commands.IsCompleted && now >= waitUntil) { Engine.Quit(); return; }
             Thread.Sleep(TimeSpan.FromSeconds(FrameTime));
         }
     }
@@ -87,15 +91,19 @@ public static class Host
     public static object Call(string target, params string[] args)
     {
         string[] parts = target.Split('.');
-        MonoBehaviour component = Find(parts[0]);
+        // A GameObject's own method goes to the object of that name, as a button's OnClick does (NolimitData.SetActive True).
+        object receiver = typeof(GameObject).GetMethods().Any(m => m.Name == parts[1])
+            ? Engine.Roots.SelectMany(r => r.GetComponentsInChildren<Transform>(true)).FirstOrDefault(t => t.name == parts[0])?.gameObject
+              ?? throw new ArgumentException("no object " + parts[0])
+            : Find(parts[0]);
         // The first overload the arguments fit, e.g. OnClickProfile 2 (a number) or OnClickProfile Avatar2/Frame (an Image).
-        foreach (MethodInfo method in component.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
+        foreach (MethodInfo method in receiver.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
             .Where(m => m.Name == parts[1] && m.GetParameters().Length == args.Length))
         {
             object[] values;
             try { values = method.GetParameters().Select((p, i) => Argument(args[i], p.ParameterType)).ToArray(); }
             catch (Exception e) when (e is FormatException || e is InvalidOperationException || e is InvalidCastException) { continue; }
-            return method.Invoke(component, values);
+            return method.Invoke(receiver, values);
         }
         throw new ArgumentException("no " + target + " taking " + string.Join(" ", args));
     }

@@ -56,7 +56,8 @@ namespace UnityEngine
         public static void Quit() => Broadcast(Message.OnApplicationQuit);
         public static void Pause(bool paused) => Broadcast(Message.OnApplicationPause, paused);
 
-        public static void Frame(float deltaTime)
+        // input runs as Unity delivers taps: at the start of the frame, before its scripts' Update.
+        public static void Frame(float deltaTime, Action input = null)
         {
             Engine.deltaTime = Math.Max(0f, deltaTime);
             time += Engine.deltaTime;
@@ -72,6 +73,7 @@ namespace UnityEngine
                     mb.started = true;
                     Send(mb, Message.Start);
                 }
+            input?.Invoke();
             foreach (MonoBehaviour mb in Behaviours())
                 if (mb.started && mb.enabled && !mb.destroyed && mb.go.activeInHierarchy) Send(mb, Message.Update);
             foreach (Invocation inv in invokes.Where(i => i.due <= time + Epsilon).OrderBy(i => i.due).ToArray())
