@@ -92,10 +92,7 @@ public static class Host
     {
         string[] parts = target.Split('.');
         // A GameObject's own method goes to the object of that name, as a button's OnClick does (NolimitData.SetActive True).
-        object receiver = typeof(GameObject).GetMethods().Any(m => m.Name == parts[1])
-            ? Engine.Roots.SelectMany(r => r.GetComponentsInChildren<Transform>(true)).FirstOrDefault(t => t.name == parts[0])?.gameObject
-              ?? throw new ArgumentException("no object " + parts[0])
-            : Find(parts[0]);
+        object receiver = typeof(GameObject).GetMethods().Any(m => m.Name == parts[1]) ? Named(parts[0]) : Find(parts[0]);
         // The first overload the arguments fit, e.g. OnClickProfile 2 (a number) or OnClickProfile Avatar2/Frame (an Image).
         foreach (MethodInfo method in receiver.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
             .Where(m => m.Name == parts[1] && m.GetParameters().Length == args.Length))
@@ -112,8 +109,15 @@ public static class Host
     static object Argument(string text, Type type)
     {
         if (!typeof(Component).IsAssignableFrom(type)) return Convert.ChangeType(text, type);
+        return Named(text).GetComponent(type);
+    }
+
+    /// <summary>The object named by the end of its path (e.g. Seat2/Sit, NolimitData).</summary>
+    static GameObject Named(string path)
+    {
         static string Path(Transform t) => t.parent ? Path(t.parent) + "/" + t.name : t.name;
-        return Engine.Roots.SelectMany(r => r.GetComponentsInChildren<Transform>(true)).First(t => Path(t).EndsWith("/" + text)).gameObject.GetComponent(type);
+        return Engine.Roots.SelectMany(r => r.GetComponentsInChildren<Transform>(true)).FirstOrDefault(t => Path(t).EndsWith("/" + path))?.gameObject
+            ?? throw new InvalidOperationException("no object " + path);
     }
 
     public static void Set(string target, string text)
