@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class AboutScreen : MonoBehaviour {
 	string TermsofServiceLink = "http://www.cardgame.example/terms-and-conditions/";
-	string PrivacyPolicy = "http://www.cardgame.example/terms-and-conditions/";
+	string PrivacyPolicy = "http://www.cardgame.example/privacy-policy/";
 	public void OnClickTermsofService()
 	{
 		Application.OpenURL (TermsofServiceLink);

@@ -94,6 +94,12 @@ public class FacebookLogin : MonoBehaviour
     #region Get user details
     void GetUserDetail(IResult result)
     {
+        // A failed graph request (network error, denied permission) has no result dictionary.
+        if (result.ResultDictionary == null)
+        {
+            Lobby.instance.LoaderHandler(false);
+            return;
+        }
         // A missing key leaves an empty string. Concatenating with "" turns the value into a
         // string.
         if (result.ResultDictionary.ContainsKey("first_name"))
@@ -143,7 +149,8 @@ public class FacebookLogin : MonoBehaviour
     void APICallback(IResult result)
     {
         Lobby.instance.LoaderHandler(false);
-        foreach (KeyValuePair<string, object> item in result.ResultDictionary)
+        // A failed request has no result dictionary; the page opens all the same.
+        foreach (KeyValuePair<string, object> item in result.ResultDictionary ?? new Dictionary<string, object>())
         {
             List<object> list = (List<object>)item.Value;
         }
@@ -178,6 +185,7 @@ public class FacebookLogin : MonoBehaviour
           
             AndroidJavaObject appInfo = appList.Call<AndroidJavaObject>("get", i);
             string packageNew = appInfo.Get<string>("packageName");
+            appInfo.Dispose();
            
             if (packageNew.CompareTo(package) == 0)
             {

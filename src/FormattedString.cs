@@ -49,7 +49,7 @@ public class FormattedString
         return result;
     }
 
-    public static string FromInt(int number, bool useCommas = false, bool useK = false)
+    public static string FromInt(double number, bool useCommas = false, bool useK = false)
     {
         string n = string.Empty;
         if (number > 999)

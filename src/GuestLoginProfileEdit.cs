@@ -70,10 +70,9 @@ public class GuestLoginProfileEdit : MonoBehaviour {
 			return;
         }
 
-		// The number is stored before it is checked, so a choice of 0 is written even though the
-		// save is refused.
-		PlayerPrefs.SetInt("ProfileImageNumber", imgnum);
+		// Only a chosen avatar (1 or more) is stored; a refused save keeps the stored one.
 		if((imgnum - 1) != -1){
+			PlayerPrefs.SetInt("ProfileImageNumber", imgnum);
 			MyInfo.MyProfileImage = GetProfileSprite.instance.GetProfilePic(PlayerPrefs.GetInt("ProfileImageNumber") - 1);
 			LobbyServer.instance.ChangeAvatar_Name(PlayerPrefs.GetInt("ProfileImageNumber"), NameOfPlayer.text);
 		}else{

@@ -185,13 +185,15 @@ public class Lobby : MonoBehaviour
         yield return www;
         IsProfileDownloading = false;
 
-        if (texture != null)
+        // A failed download keeps the stored sprite, which is shown so Update stops asking again.
+        if (string.IsNullOrEmpty(www.error))
         {
             IsProfileDownloading = false;
             www.LoadImageIntoTexture(texture);
             MyInfo.MyProfileImage = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(.5f, .5f));
-            UpdateProfileImage();
         }
+        UpdateProfileImage();
+        www.Dispose();
     }
     public void OnPlayNowButtonClick()
     {

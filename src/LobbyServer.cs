@@ -184,7 +184,7 @@ public class LobbyServer : MonoBehaviour
 
     void Update()
     {
-        if (Input.GetKey(KeyCode.Escape))
+        if (Input.GetKeyDown(KeyCode.Escape))
         {
             menuManager.ActivateMenuManager(4);
         }

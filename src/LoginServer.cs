@@ -146,6 +146,13 @@ public class LoginServer : MonoBehaviour
 
     void GetUserDetail(IResult result)
     {
+        // A failed graph request (network error, denied permission) has no result dictionary.
+        if (result.ResultDictionary == null)
+        {
+            MessageManager.instance.ShowToastMessage("Login failed");
+            Loder.SetActive(false);
+            return;
+        }
         if (result.ResultDictionary.ContainsKey("first_name"))
         {
             MyInfo.userFbFirstName = string.Empty + result.ResultDictionary["first_name"];

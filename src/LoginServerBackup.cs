@@ -151,6 +151,11 @@ public class LoginServerBackup : MonoBehaviour
         yield return sendFlagsRequest;
         string PassEncrypted = sendFlagsRequest.text.Replace("\"", "");
         PassEncrypted = PassEncrypted.Replace("\n", "");
+        if (!string.IsNullOrEmpty(sendFlagsRequest.error) || PassEncrypted.Length == 0)
+        {
+            Loader.SetActive(false);
+            yield break;
+        }
         PassEncrypted = PassEncrypted.Substring(1, PassEncrypted.Length - 1);
         SFSObject objOut = new SFSObject();
 

@@ -12,7 +12,7 @@ public class NoLimit : MonoBehaviour
     {
         for (int i = 0; i < boots.Length; i++)
         {
-            if (MyInfo.My_Amount > boots[i])
+            if (MyInfo.My_Amount >= boots[i])
             {
                 Loks[i].SetActive(false);
             }

@@ -1,10 +1,30 @@
 using UnityEngine;
 using UnityEngine.UI;
+using Sfs2X.Entities.Data;
 
 public class PrivateTable : MonoBehaviour
 {
     public InputField PrivateTableCode_InputField;
     bool RequestForPrivateTable;
+
+    void Awake()
+    {
+        SFS.ExtensionResponseReceived += OnExtensionResponse;
+    }
+
+    void OnDestroy()
+    {
+        SFS.ExtensionResponseReceived -= OnExtensionResponse;
+    }
+
+    // The answer to a create request lets the next one through.
+    void OnExtensionResponse(string cmd, SFSObject dataObject)
+    {
+        if (cmd == "CreatePrivateTable")
+        {
+            RequestForPrivateTable = false;
+        }
+    }
 
     public void OnClickEnterToJoinPrivateTable()
     {

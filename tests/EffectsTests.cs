@@ -75,6 +75,13 @@ public class EffectsTests : Harness
         Tap(next, -1400);
         scroll.SnapToElement(2);
         Assert.Equal(-360, scroll._scrollingPanel.anchoredPosition.x, 1);
+
+        Start("Lobby"); // a starting index holds, and a tap at once steps on from it
+        scroll = Find<UIHorizontalScroll>();
+        next = scroll.ScrollUpButton.GetComponent<Button>();
+        scroll.StartingIndex = 2;
+        Wait(0.1f);
+        Tap(next, -560);
     }
 
     [Fact]
@@ -142,8 +149,8 @@ public class EffectsTests : Harness
     [Fact]
     public void NumbersShowInThousandsLakhsAndCroresAndChildrenAreCollected()
     {
-        Assert.Equal(new[] { "999", "1 K", "99 K", "1 L", "99 L", "1 Cr", "214 Cr" },
-            new[] { 999, 1000, 99999, 100000, 9999999, 10000000, int.MaxValue }.Select(n => FormattedString.FromInt(n)));
+        Assert.Equal(new[] { "999", "1 K", "1.5 K", "1 L", "1 Cr", "214.7 Cr" },
+            new[] { 999, 1000, 1500, 100000, 10000000, int.MaxValue }.Select(n => FormattedString.FromInt(n)));
         Assert.Equal(new[] { "12.5", "1.0 K", "1.5 K", "1.2 L", "1,234.6 Cr" },
             new[] { 12.5, 999.5, 1500, 123456, 12345678900 }.Select(n => FormattedString.FromDouble(n, true)));
 

@@ -298,7 +298,8 @@ public class LobbyTests : Harness
         Call("AboutScreen.OnClickTermsofService");
         Call("AboutScreen.OnClickPrivacyPolicy");
         Call("Lobby.OnClickRateUsSubmit");
-        Assert.Equal(2, Output.ToString().Split("OpenURL http://www.cardgame.example/terms-and-conditions/").Length - 1);
+        Assert.Contains("OpenURL http://www.cardgame.example/terms-and-conditions/", Output.ToString());
+        Assert.Contains("OpenURL http://www.cardgame.example/privacy-policy/", Output.ToString());
         Assert.Contains("OpenURL https://play.google.com/store/apps/details?id=com.prisania.teenpatti_ultimate", Output.ToString());
     }
 
@@ -362,8 +363,11 @@ public class LobbyTests : Harness
         Until(() => Toast == "user name already exits");
         Call("LobbyServer.ChangeAvatar_Name", "1", "Neo");
         Until(() => Toast == "Some glitch ! try again...");
+        Find<PrivateTable>().gameObject.SetActive(true);
         Call("PrivateTable.OnClickCreatePrivateTable");
         Until(() => Toast == "No free table");
+        Call("PrivateTable.OnClickCreatePrivateTable"); // a second try is sent too
+        Until(() => Received("CreatePrivateTable").Count == 2);
         WithFacebook(() => Call("FacebookLogin.OnClickFbLogin"), null);
         Assert.False(Find<Lobby>().Loder.activeSelf);
         Call("LobbyAnimation.OnClickMessage");

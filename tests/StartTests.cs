@@ -67,6 +67,10 @@ public class StartTests : Harness
             Call("LoginServer.CallForFbLogin");
             Until(() => Toast == "Login cancelled" && !Shows("Logging in"));
             Environment.SetEnvironmentVariable("FB_STANDIN_USER", "42,Ann,Lee,ann@mail.example");
+            Engine.Offline = true; // the profile request fails
+            Call("LoginServer.CallForFbLogin");
+            Until(() => Toast == "Login failed" && !Shows("Logging in"));
+            Engine.Offline = false;
             Call("LoginServer.CallForFbLogin");
             InLobby("42");
             Assert.NotNull(Find<Lobby>().MyProfileImage.sprite); // the Facebook picture
@@ -78,6 +82,12 @@ public class StartTests : Harness
     [Fact]
     public void PasswordLoginRefusedHidesLoaderThenEntersLobby()
     {
+        ToLogin(); // the web service fails: no Login sent, the loader goes
+        Host.Set("LoginServerBackup.userName", "ann");
+        Call("LoginServerBackup.OnLoginButtonClick");
+        Until(() => Server.Log.Any(l => l.Contains("passwordency")) && !Find<LoginServerBackup>().Loader.activeSelf);
+        Wait(0.5f);
+        Assert.Empty(Received("Login"));
         ToLogin(On("Login", P("loginStatus", false), P("loginStatus", true, "userId", 7)),
             "\"http:/teenpatti_web/index.php/Web_service/passwordency\": \"\\ufeff\\\"xk9\\\"\"");  // as PHP with a BOM
         Assert.Contains(Server.Log, l => l.Contains("\"zone\":\"Tpatti_login\""));

@@ -65,12 +65,14 @@ namespace Facebook.Unity
         }
 
         // Answers /me, /me/likes and /me/picture (a blank placeholder texture of the width and height asked) for the
-        // signed-in account; anything else comes back empty.
+        // signed-in account; anything else comes back empty. Offline, a request fails: no result dictionary.
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
         {
             var r = new Result();
             string path = query.Split('?')[0].TrimEnd('/');
-            if (account != null && path == "/me")
+            if (Application.internetReachability == NetworkReachability.NotReachable)
+                r.ResultDictionary = null;
+            else if (account != null && path == "/me")
             {
                 r.ResultDictionary["id"] = account[0];
                 r.ResultDictionary["first_name"] = account[1];

@@ -156,13 +156,14 @@ namespace UnityEngine
         public float alpha { get; set; } = 1;
     }
 
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
         public AndroidJavaObject(string className, params object[] args) { }
 
         public T Call<T>(string methodName, params object[] args) => Answer<T>();
         public T Get<T>(string fieldName) => Answer<T>();
         public T GetStatic<T>(string fieldName) => Answer<T>();
+        public void Dispose() { }
 
         static T Answer<T>()
         {

@@ -22,7 +22,7 @@ namespace UnityEngine
 
     // The request starts in the constructor; isDone turns true when the response (or failure) is in. When the
     // host says offline, the request fails without touching the network.
-    public sealed class WWW
+    public sealed class WWW : IDisposable
     {
         static readonly HttpClient http = CreateClient();
         readonly Task<(byte[] bytes, string error)> request;
@@ -76,6 +76,9 @@ namespace UnityEngine
         }
 
         public void LoadImageIntoTexture(Texture2D texture) => texture.Load(bytes);
+
+        // Nothing native to free here.
+        public void Dispose() { }
     }
 
     public static class JsonUtility

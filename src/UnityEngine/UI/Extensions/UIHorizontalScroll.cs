@@ -24,8 +24,8 @@ namespace UnityEngine.UI.Extensions
         public GameObject ScrollUpButton;
         [Tooltip("Button to go to the previous page. (optional)")]
         public GameObject ScrollDownButton;
-        private bool lerpLeft = true;
-        private bool lerpRight = true;
+        private bool lerpLeft = false;
+        private bool lerpRight = false;
         public bool isTweening = false;
         private float leftFinal;
         private float rightFinal;
@@ -51,9 +51,9 @@ namespace UnityEngine.UI.Extensions
             _center = center;
         }
         /// <summary>
-        /// Static, so every scroller shares one lerp progress value.
+        /// Each scroller keeps its own lerp progress value.
         /// </summary>
-        static float t = 0;
+        float t = 0;
         // Use this for initialization
         public void Awake()
         {
@@ -113,7 +113,7 @@ namespace UnityEngine.UI.Extensions
             if (StartingIndex > -1)
             {
                 //normalise the elements
-                StartingIndex = StartingIndex > _arrayOfElements.Length ? _arrayOfElements.Length - 1 : StartingIndex;
+                StartingIndex = StartingIndex >= _arrayOfElements.Length ? _arrayOfElements.Length - 1 : StartingIndex;
 
                 SnapToElement(StartingIndex);
             }
