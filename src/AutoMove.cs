@@ -11,7 +11,8 @@ public class AutoMove : MonoBehaviour {
 	public Point[] points = new Point[0];
 
 	void OnEnable () {
-		if(points.Length==0) return;
+		// Moving needs a second point to go to.
+		if(points.Length<2) return;
 		// Started by name so that StopCoroutine("Move_c") in OnDisable can stop it; Unity only
 		// stops string-started coroutines by name.
 		StartCoroutine("Move_c");

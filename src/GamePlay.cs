@@ -179,7 +179,7 @@ public class GamePlay : MonoBehaviour {
 		posAnim = new Interpolate.Position(sideShowImage, senderPlayer, receiverPlayer, 1, false);
 		yield return new WaitForSeconds(1);
 		if(!StopSideShowAnimation) {
-			StartCoroutine(SideShowAnimation(senderPlayer, receiverPlayer));
+			SIdeShowAnnim = StartCoroutine(SideShowAnimation(senderPlayer, receiverPlayer));
 		} else {
 			StopSideShow();
 		}
@@ -451,8 +451,7 @@ public class GamePlay : MonoBehaviour {
 		} else {
 			StartCoroutine(ShowMessage(winners + " win", false, 0));
 		}
-		// The winBy text is shown 2 seconds after the winner message so the two popups do not
-		// overlap.
+		// The winBy text replaces the winner message after 2 seconds and stays its own 3 seconds.
 		Delayed.Function<string, bool, float>(ShowMessagePopUp, dataObject.GetUtfString("winBy"), false, 0, 2);
 
 		//set win amt
@@ -621,14 +620,15 @@ public class GamePlay : MonoBehaviour {
 	}
 	public string x = "Done";
 	/// <summary>
-	/// Sound state is stored only by whether the "On" key exists; the stored value itself is never
-	/// read here.
+	/// Sound state is stored only by whether the "On" key exists (set for on, removed for off); the
+	/// stored value itself is never read here.
 	/// </summary>
 	public void OnSoundButtonClick () {
 		if(onButtton.activeSelf) {
 			PlayerPrefs.SetString("On", x);
 			LobbyAnimation.on = true;
 		} else {
+			PlayerPrefs.DeleteKey("On");
 			LobbyAnimation.on = false;
 		}
 	}
@@ -710,7 +710,7 @@ public class GamePlay : MonoBehaviour {
 
 	/// <summary>
 	/// Messages stay for 3 seconds unless changeTime is set, in which case time is used; the
-	/// scale-in takes half of that time.
+	/// scale-in takes half of that time. A later message keeps the popup for its own time.
 	/// </summary>
 	IEnumerator ShowMessage (string message, bool changeTime, float time) {
 		float msgTime = 3.0f;
@@ -719,9 +719,11 @@ public class GamePlay : MonoBehaviour {
 		}
 		MessagePopUp.gameObject.SetActive(true);
 		Message.text = message;
-		scaleAnim = new Interpolate.Scale(collectingBootImage, Vector3.zero, Vector3.one, msgTime / 2);
+		scaleAnim = new Interpolate.Scale(MessagePopUp, Vector3.zero, Vector3.one, msgTime / 2);
 		yield return new WaitForSeconds(msgTime);
-		MessagePopUp.gameObject.SetActive(false);
+		if(Message.text == message) {
+			MessagePopUp.gameObject.SetActive(false);
+		}
 	}
 
 	/// <summary>
@@ -811,7 +813,8 @@ public class GamePlay : MonoBehaviour {
 
 	/// <summary>
 	/// Seat 0 is the local player by construction in AssignPlayersInfo. The local-turn branch does
-	/// not depend on i, so it repeats once for each seat in the loop.
+	/// not depend on i: the first pass opens the popup, the next one finds it open, hides the table
+	/// info or refreshes the options, and returns.
 	/// </summary>
 	public void ShowTurn (SFSObject dataObject) {
 
@@ -829,6 +832,7 @@ public class GamePlay : MonoBehaviour {
 					if(My_Turn_PopUp.activeSelf) {
 						if(TableInfo_Handler.activeSelf) {
 							TableInfo_Handler.SetActive(false);
+							return;
 						} else {
 							if(IsBlindPlayer != dataObject.GetBool("isBlindPlayer")) {
 								IsBlindPlayer = dataObject.GetBool("isBlindPlayer");

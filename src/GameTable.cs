@@ -1042,6 +1042,11 @@ public class GameTable : MonoBehaviour
 				}
 			}
 		}
+		// A stopped flip leaves its flying back under the top anchor.
+		while (this.topAnchor.childCount > 0)
+		{
+			OPool.Despawn("playerCards", this.topAnchor.GetChild(0));
+		}
 		for (int j = 0; j < this.tableCardsParent.childCount; j++)
 		{
 			while (this.tableCardsParent.GetChild(j).childCount > 0)

@@ -21,6 +21,7 @@ public class Interpolate
 		{
 			if (cr != null) {
 				CommonMono.instance.StopCoroutine (cr);
+				cr = null;
 			}
 		}
 
@@ -68,6 +69,7 @@ public class Interpolate
 		{
 			if (cr != null) {
 				CommonMono.instance.StopCoroutine (cr);
+				cr = null;
 			}
 		}
 
@@ -115,6 +117,7 @@ public class Interpolate
 		{
 			if (cr != null) {
 				CommonMono.instance.StopCoroutine (cr);
+				cr = null;
 			}
 		}
 		

@@ -11,9 +11,8 @@ public class MenuScreen : MonoBehaviour
     // Use this for initialization
     private void OnEnable()
     {
-        // The button is only ever disabled here, so it stays non-interactable on later enables.
-        if (GamePlay.instance.IsPrivateTable)
-            SwitchTableButton.interactable = false;
+        // Switching table is offered everywhere but at a private table.
+        SwitchTableButton.interactable = !GamePlay.instance.IsPrivateTable;
     }
     // Update is called once per frame
     void Update()

@@ -146,15 +146,16 @@ public class SeatInfo : MonoBehaviour
     IEnumerator downloadProfilePicImg(string url)
     {
         // The 1x1 texture is a placeholder; LoadImageIntoTexture resizes it to the downloaded
-        // image.
+        // image. A failed download keeps the current sprite.
         Texture2D texture = new Texture2D(1, 1);
         WWW www = new WWW(url);
         yield return www;
-        if (texture != null)
+        if (string.IsNullOrEmpty(www.error))
         {
             www.LoadImageIntoTexture(texture);
-            PlayerProfile.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
+            PlayerProfile.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
         }
+        www.Dispose();
     }
 
     public void PlayBootCollectionAnim(Vector3 bootCollectionTargetPos, double bootAmt)

@@ -298,9 +298,7 @@ public class Teen_Patti : MonoBehaviour {
 
 	            case PlAYER_CARDS:
 	                if (_dataObject.ContainsKey("cards")) {
-	                    for (int i = 0; i < _dataObject.GetUtfStringArray("cards").Length; i++) {
-	                        GamePlay.instance.PlayCardDistribution(_dataObject.GetUtfStringArray("playerNames"), _dataObject.GetUtfStringArray("cards"));
-	                    }
+	                    GamePlay.instance.PlayCardDistribution(_dataObject.GetUtfStringArray("playerNames"), _dataObject.GetUtfStringArray("cards"));
 	                }
 
 	                break;
@@ -395,7 +393,7 @@ public class Teen_Patti : MonoBehaviour {
 	                
 	        }
 	    }
-	    catch (Exception) { }
+	    catch (Exception e) { Debug.LogException(e); }
 	}
 
     private void Handle_Switch_Table(SFSObject dataObject) {

@@ -100,7 +100,7 @@ public class TurnHandler : MonoBehaviour
                 Chaal.SetActive(!isBlindPlayer);
 
                 Sideshow.SetActive(canSideShow);
-                ForceSideShow.SetActive(canSideShow);
+                ForceSideShow.SetActive(canSideShow && canforcedShow);
                 Show.SetActive(canShow);
             }
             else if (TableType == "no_limit")
@@ -121,7 +121,7 @@ public class TurnHandler : MonoBehaviour
                 Chaal.SetActive(!isBlindPlayer);
 
                 Sideshow.SetActive(canSideShow);
-                ForceSideShow.SetActive(canSideShow);
+                ForceSideShow.SetActive(canSideShow && canforcedShow);
                 Show.SetActive(canShow);
             }
         }
@@ -166,8 +166,8 @@ public class TurnHandler : MonoBehaviour
                 Minus.GetComponent<Button>().interactable = true;
                 // Looks one step ahead and disables Plus if the next step would cost more than the
                 // player holds. For {10, 20, 40, 80} with 30 held, stepping to 20 disables Plus
-                // since 40 > 30. The look-ahead is skipped when fewer than two steps remain.
-                if (CurreentBetIndex < (BlindArray.Length - 2) && BlindArray[CurreentBetIndex + 1] > PlayerCurrentAmt)
+                // since 40 > 30. The look-ahead is skipped at the last step.
+                if (CurreentBetIndex < (BlindArray.Length - 1) && BlindArray[CurreentBetIndex + 1] > PlayerCurrentAmt)
                 {
                     Plus.GetComponent<Button>().interactable = false;
                 }

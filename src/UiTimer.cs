@@ -25,6 +25,7 @@ public class UiTimer : MonoBehaviour
         }
 
         timer = seconds;
+        totalTime = seconds;
         timerStarted = true;
         timerImage.enabled = true;
     }

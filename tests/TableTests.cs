@@ -61,7 +61,7 @@ public class TableTests : Harness
         Msg("TurnStatus", "whoseTurn:utf", "Ann", "isBlindPlayer:bool", blind, "canBet:bool", canBet, "canShow:bool", true, "canSideShow:bool", sideShow,
             "canforcedShow:bool", forced, "minBlind:double", 10, "maxBlind:double", 20, "minChaal:double", 20, "maxChaal:double", 40,
             "minBlindAllowed:bool", true, "maxBlindAllowed:bool", raise, "minChaalAllowed:bool", true, "maxChaalAllowed:bool", raise,
-            "blind:double[]", new double[] { 10, 20, 1000, 2000 });
+            "blind:double[]", new double[] { 10, 20, 400, 2000 });
 
     static (string, string[]) Join(params string[] more) => ("join:T1", new[] { Info(), Players() }.Concat(more).ToArray());
 
@@ -180,8 +180,8 @@ public class TableTests : Harness
         Call("TurnHandler.OnClickPackButton");
         Sent("Packed", 0);
         Until(() => GamePlay.instance.packButton.gameObject.activeSelf);
-        TurnAt("no_limit", Turn("no_limit", blind: false)); // steps 10, 20, 1000, 2000 with 500 in hand
-        Assert.Equal(("20 True False", "10 False True"), (Press("Plus"), Press("Minus")));
+        TurnAt("no_limit", Turn("no_limit", blind: false)); // steps 10, 20, 400, 2000 with 500 in hand
+        Assert.Equal(("20 True True", "400 True False", "20 True True", "10 False True"), (Press("Plus"), Press("Plus"), Press("Minus"), Press("Minus")));
         Call("TurnHandler.OnClickChaal");
         Sent("Chaal", 10);
         TurnAt("Classic", Turn(canBet: false));
@@ -221,14 +221,14 @@ public class TableTests : Harness
         Until(() => Seat(0).ForceSideShow.activeSelf);
         Until(() => Cards(3)[2] == "card3");
         Assert.Contains("forcedSideShow", Received("BetPlaced")[0]);
-        foreach (var (bullets, forced) in new[] { (0, true), (2, false) })
-        {
-            Enter(("join:T1", new[] { Info(), Players(annBullets: bullets), Turn(sideShow: true, forced: forced) }));
-            Until(() => Find<TurnHandler>().ForceSideShow.activeSelf);
-            Call("TurnHandler.OnClickForceSideShow");
-            Until(() => Shows("You don't have bullet to side show"));
-            Assert.Empty(Received("BetPlaced"));
-        }
+        Enter(("join:T1", new[] { Info(), Players(annBullets: 0), Turn(sideShow: true, forced: true) }));
+        Until(() => Find<TurnHandler>().ForceSideShow.activeSelf);
+        Call("TurnHandler.OnClickForceSideShow");
+        Until(() => Shows("You don't have bullet to side show"));
+        Assert.Empty(Received("BetPlaced"));
+        Enter(("join:T1", new[] { Info(), Players(), Turn(sideShow: true, forced: false) })); // no permission: no button
+        Until(() => Find<TurnHandler>().Sideshow.activeSelf);
+        Assert.False(Find<TurnHandler>().ForceSideShow.activeSelf);
     }
 
     [Fact]
