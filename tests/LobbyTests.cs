@@ -298,8 +298,8 @@ public class LobbyTests : Harness
         Call("AboutScreen.OnClickTermsofService");
         Call("AboutScreen.OnClickPrivacyPolicy");
         Call("Lobby.OnClickRateUsSubmit");
-        Assert.Contains("OpenURL http://www.cardgame.example/terms-and-conditions/", Output.ToString());
-        Assert.Contains("OpenURL http://www.cardgame.example/privacy-policy/", Output.ToString());
+        Assert.Equal((1, 1), (Output.ToString().Split("OpenURL http://www.cardgame.example/terms-and-conditions/").Length - 1,
+            Output.ToString().Split("OpenURL http://www.cardgame.example/privacy-policy/").Length - 1));
         Assert.Contains("OpenURL https://play.google.com/store/apps/details?id=com.prisania.teenpatti_ultimate", Output.ToString());
     }
 
