@@ -64,8 +64,8 @@ public class GameTable : MonoBehaviour
 	private void OnApplicationQuit()
 	{
 		this.LeaveGame();
-		SFSObject sFSObject = new SFSObject();
-		SFS.SendExtensionRequest("LogoutUser", sFSObject);
+		SFSObject data = new SFSObject();
+		SFS.SendExtensionRequest("LogoutUser", data);
 		SFS.Logout(null, null);
 		SFS.Disconnect(null, null);
 	}
@@ -83,8 +83,7 @@ public class GameTable : MonoBehaviour
 
 	private void OnExtensionResponseReceived(string _extName, SFSObject _dataObject)
 	{
-		string text = _extName;
-		switch (text)
+		switch (_extName)
 		{
 		case "GetBalance":
 			this.HandleGetBalance(_dataObject);
@@ -98,45 +97,45 @@ public class GameTable : MonoBehaviour
 		default:
 			// Unlisted extension names are ignored. Place3Cards, Place4Cards and Place5Cards all
 			// go to HandleTableCards.
-			if (text != null)
+			if (_extName != null)
 			{
-				if (!(text == "GameAndPlayersInfo"))
+				if (!(_extName == "GameAndPlayersInfo"))
 				{
-					if (!(text == "PlayersInfo"))
+					if (!(_extName == "PlayersInfo"))
 					{
-						if (!(text == "AnteDeducted"))
+						if (!(_extName == "AnteDeducted"))
 						{
-							if (!(text == "Blind"))
+							if (!(_extName == "Blind"))
 							{
-								if (!(text == "UpdateAmountOfUser"))
+								if (!(_extName == "UpdateAmountOfUser"))
 								{
-									if (!(text == "TurnStatus"))
+									if (!(_extName == "TurnStatus"))
 									{
-										if (!(text == "PlayerCards"))
+										if (!(_extName == "PlayerCards"))
 										{
-											if (!(text == "PlayerBet"))
+											if (!(_extName == "PlayerBet"))
 											{
-												if (!(text == "PlayerCombination"))
+												if (!(_extName == "PlayerCombination"))
 												{
-													if (!(text == "Place3Cards"))
+													if (!(_extName == "Place3Cards"))
 													{
-														if (!(text == "Place4Cards"))
+														if (!(_extName == "Place4Cards"))
 														{
-															if (!(text == "DiscardTurnStatus"))
+															if (!(_extName == "DiscardTurnStatus"))
 															{
-																if (!(text == "BadugiDiscardedCards"))
+																if (!(_extName == "BadugiDiscardedCards"))
 																{
-																	if (!(text == "DiscardingRoundOver"))
+																	if (!(_extName == "DiscardingRoundOver"))
 																	{
-																		if (!(text == "Place5Cards"))
+																		if (!(_extName == "Place5Cards"))
 																		{
-																			if (!(text == "BettingRoundIsOver"))
+																			if (!(_extName == "BettingRoundIsOver"))
 																			{
-																				if (!(text == "Winner"))
+																				if (!(_extName == "Winner"))
 																				{
-																					if (!(text == "GameRestarted"))
+																					if (!(_extName == "GameRestarted"))
 																					{
-																						if (!(text == "LogoutUser"))
+																						if (!(_extName == "LogoutUser"))
 																						{
 																							return;
 																						}
@@ -244,14 +243,14 @@ public class GameTable : MonoBehaviour
 		}
 		if (dataObject.GetBool("lowBal"))
 		{
-			Popup.Show("Can't Join the game. You don't have enough chips to play!", "Ok", new Action(Popup.Dismiss));
+			Popup.Show("Can't Join the game. You don't have enough chips to play!", "Ok", Popup.Dismiss);
 			return;
 		}
-		SFSObject sFSObject = new SFSObject();
+		SFSObject data = new SFSObject();
 		// The minimum buy-in is truncated to a whole number before sending, e.g. 12.75 goes as 12.
-		sFSObject.PutDouble("gameAmt", (double)((int)dataObject.GetDouble("minAmount")));
-		sFSObject.PutInt("seatNumber", this.desiredSeat);
-		SFS.SendExtensionRequest("JoinIn", sFSObject);
+		data.PutDouble("gameAmt", (int)dataObject.GetDouble("minAmount"));
+		data.PutInt("seatNumber", this.desiredSeat);
+		SFS.SendExtensionRequest("JoinIn", data);
 	}
 
 	private void HandleInfo(SFSObject dataObject)
@@ -313,13 +312,12 @@ public class GameTable : MonoBehaviour
 		catch
 		{
 		}
-		float num = 0f;
-		int count = this.newPlayersName.Count;
-		for (int i = 0; i < count; i++)
+		float arrivalDelay = 0f;
+		for (int i = 0; i < this.newPlayersName.Count; i++)
 		{
 			if (!string.IsNullOrEmpty(this.newPlayersName[i]) && !this.oldPlayersName.Contains(this.newPlayersName[i]))
 			{
-				num += 0.3f;
+				arrivalDelay += 0.3f;
 			}
 		}
 	}
@@ -330,9 +328,9 @@ public class GameTable : MonoBehaviour
 		{
 			this.gameInfo.cardsDistributed = dataObject.GetBool("cardsDistributed");
 		}
-		int num = -1;
-		int num2 = 0;
-		int num3 = 0;
+		int myIndex = -1;
+		int serverIndex = 0;
+		int slot = 0;
 		try
 		{
 			// Seat array length follows the playersName array. If that key is missing the
@@ -350,7 +348,7 @@ public class GameTable : MonoBehaviour
 			if (dataObject.GetUtfStringArray("playersName")[i] == SFS.loggedInUsername)
 			{
 				this.UpdateMyState(GameTable.MyState.Player);
-				num = i;
+				myIndex = i;
 			}
 		}
 		if (this.myCurrentState == GameTable.MyState.Spectator)
@@ -371,43 +369,43 @@ public class GameTable : MonoBehaviour
 		}
 		if (this.myCurrentState == GameTable.MyState.Player)
 		{
-			this.playersSeats[num] = this.mySeat;
+			this.playersSeats[myIndex] = this.mySeat;
 			// Our own seat reuses mySeat instead of a pooled seat, so it is never despawned with
 			// the others.
-			this.playersSeats[num].UpdateInfo(dataObject.GetUtfStringArray("playersName")[num], dataObject.GetUtfStringArray("playersName")[num], dataObject.GetIntArray("playersID")[num], dataObject.GetDoubleArray("playersAmount")[num], false);
+			this.playersSeats[myIndex].UpdateInfo(dataObject.GetUtfStringArray("playersName")[myIndex], dataObject.GetUtfStringArray("playersName")[myIndex], dataObject.GetIntArray("playersID")[myIndex], dataObject.GetDoubleArray("playersAmount")[myIndex], false);
 		}
-		num2 = num;
+		serverIndex = myIndex;
 		// Other players are placed relative to the local player. Starting just after our own index
 		// and wrapping to 0 gives, for 5 names with us at index 2, server indexes 3,4,0,1 in
-		// layout slots 0,1,2,3. As a spectator num is -1, so indexes run 0..n-1 into slots 0..n-1.
+		// layout slots 0,1,2,3. As a spectator myIndex is -1, so indexes run 0..n-1 into slots 0..n-1.
 		for (int l = 0; l < this.playersSeats.Length; l++)
 		{
-			if (l != num)
+			if (l != myIndex)
 			{
-				num2++;
-				if (num2 >= this.playersSeats.Length)
+				serverIndex++;
+				if (serverIndex >= this.playersSeats.Length)
 				{
-					num2 = 0;
+					serverIndex = 0;
 				}
-				if (!string.IsNullOrEmpty(dataObject.GetUtfStringArray("playersName")[num2]))
+				if (!string.IsNullOrEmpty(dataObject.GetUtfStringArray("playersName")[serverIndex]))
 				{
 					// Pooled seat prefab is "Holdem" followed by the layout slot's object name.
-					this.playersSeats[num2] = OPool.Spawn("seats", "Holdem" + this.playersHolder.GetChild(this.layoutRef).GetChild(num3).gameObject.name, Vector3.zero, this.playersHolder.GetChild(this.layoutRef).GetChild(num3), true, default(Vector3)).GetComponent<GameSeat>();
-					this.playersSeats[num2].UpdateInfo(dataObject.GetUtfStringArray("playersName")[num2], dataObject.GetUtfStringArray("playersName")[num2], dataObject.GetIntArray("playersID")[num2], dataObject.GetDoubleArray("playersAmount")[num2], false);
+					this.playersSeats[serverIndex] = OPool.Spawn("seats", "Holdem" + this.playersHolder.GetChild(this.layoutRef).GetChild(slot).gameObject.name, Vector3.zero, this.playersHolder.GetChild(this.layoutRef).GetChild(slot), true, default(Vector3)).GetComponent<GameSeat>();
+					this.playersSeats[serverIndex].UpdateInfo(dataObject.GetUtfStringArray("playersName")[serverIndex], dataObject.GetUtfStringArray("playersName")[serverIndex], dataObject.GetIntArray("playersID")[serverIndex], dataObject.GetDoubleArray("playersAmount")[serverIndex], false);
 				}
 				// The slot counter advances even for an empty name, so each layout slot stays tied
 				// to a fixed offset from our seat.
-				num3++;
+				slot++;
 			}
 		}
-		List<string> list = new List<string>();
+		List<string> foldedPlayers = new List<string>();
 		if (dataObject.GetUtfStringArray("foldedPlayers") != null)
 		{
-			list.AddRange(dataObject.GetUtfStringArray("foldedPlayers"));
+			foldedPlayers.AddRange(dataObject.GetUtfStringArray("foldedPlayers"));
 		}
-		for (int m = 0; m < list.Count; m++)
+		for (int m = 0; m < foldedPlayers.Count; m++)
 		{
-			MonoBehaviour.print(list[m]);
+			MonoBehaviour.print(foldedPlayers[m]);
 		}
 		for (int n = 0; n < this.playersSeats.Length; n++)
 		{
@@ -424,7 +422,7 @@ public class GameTable : MonoBehaviour
 					this.playersSeats[n].dealerIndicator.SetActive(false);
 				}
 				// A negative id is treated like a folded player: dimmed and without cards.
-				if (list.Contains(this.playersSeats[n].username) || this.playersSeats[n].id < 0)
+				if (foldedPlayers.Contains(this.playersSeats[n].username) || this.playersSeats[n].id < 0)
 				{
 					this.playersSeats[n].SetOpacity(0.7f);
 					this.playersSeats[n].UpdateCards(false, null, false, false, false, 0);
@@ -445,10 +443,10 @@ public class GameTable : MonoBehaviour
 
 	private void HandleAnteDeducted(SFSObject dataObject)
 	{
-		Delayed.Function(new Action(delegate()
+		Delayed.Function(delegate()
 		{
             AudioPlayer.PlaySFX("StartGame", 0f);
-		}), 1f);
+		}, 1f);
 		this.gameInfo.currentDealer = dataObject.GetInt("whoIsDealer");
 	}
 
@@ -467,8 +465,8 @@ public class GameTable : MonoBehaviour
 				{
 					// The big blind appears 0.3 s after the small blind so the two chip movements
 					// are staggered.
-					Delayed.Function<double>(new Action<double>(this.playersSeats[i].UpdateBetAmount), dataObject.GetDouble("bigBlind"), 0.3f);
-					Delayed.Function<double>(new Action<double>(this.playersSeats[i].UpdateChipsStack), dataObject.GetDouble("bigBlind"), 0.3f);
+					Delayed.Function<double>(this.playersSeats[i].UpdateBetAmount, dataObject.GetDouble("bigBlind"), 0.3f);
+					Delayed.Function<double>(this.playersSeats[i].UpdateChipsStack, dataObject.GetDouble("bigBlind"), 0.3f);
 				}
 			}
 		}
@@ -476,13 +474,13 @@ public class GameTable : MonoBehaviour
 
 	private void HandleTurnStatus(SFSObject dataObject)
 	{
-		string utfString = dataObject.GetUtfString("whoseTurn");
-		double num = dataObject.GetDouble("currentBet");
+		string whoseTurn = dataObject.GetUtfString("whoseTurn");
+		double currentBet = dataObject.GetDouble("currentBet");
 		for (int i = 0; i < this.playersSeats.Length; i++)
 		{
 			if (this.playersSeats[i] != null)
 			{
-				if (this.playersSeats[i].username.Equals(utfString))
+				if (this.playersSeats[i].username.Equals(whoseTurn))
 				{
 					// After our own action, repeated turn messages for our seat are ignored until
 					// PlayerBet clears the flag. The return also skips the remaining seats.
@@ -490,7 +488,7 @@ public class GameTable : MonoBehaviour
 					{
 						return;
 					}
-					this.playersSeats[i].ShowTurn(true, dataObject.GetInt("counter"), dataObject.GetInt("bettingTimer"), num);
+					this.playersSeats[i].ShowTurn(true, dataObject.GetInt("counter"), dataObject.GetInt("bettingTimer"), currentBet);
 					if (this.playersSeats[i] == this.mySeat)
 					{
 						this.mySeat.ShowTurnButtons(dataObject.GetBool("checkAllowed"), dataObject.GetBool("raiseAllowed"), dataObject.GetBool("isBet"), dataObject.GetDouble("minRaiseValue"), this.mySeat.amount, dataObject.GetDouble("currentBet"));
@@ -531,60 +529,59 @@ public class GameTable : MonoBehaviour
 	private void HandlePlayerBet(SFSObject dataObject)
 	{
 		this.userMadeHisTurn = false;
-		double num = 0.0;
-		num = dataObject.GetDouble("bet");
-		string utfString = dataObject.GetUtfString("placedByName");
-		string text = string.Empty;
+		double bet = dataObject.GetDouble("bet");
+		string placedByName = dataObject.GetUtfString("placedByName");
+		string label = string.Empty;
 		// Suffix appended to the check sound effect names.
-		string text2 = "F";
-		string utfString2 = dataObject.GetUtfString("betOptions");
-		if (utfString2 != null)
+		string checkSoundSuffix = "F";
+		string betOption = dataObject.GetUtfString("betOptions");
+		if (betOption != null)
 		{
-			if (!(utfString2 == "Check"))
+			if (!(betOption == "Check"))
 			{
-				if (!(utfString2 == "AllIn"))
+				if (!(betOption == "AllIn"))
 				{
-					if (!(utfString2 == "Call"))
+					if (!(betOption == "Call"))
 					{
-						if (!(utfString2 == "Raise"))
+						if (!(betOption == "Raise"))
 						{
-							if (!(utfString2 == "Bet"))
+							if (!(betOption == "Bet"))
 							{
-								if (utfString2 == "Fold")
+								if (betOption == "Fold")
 								{
-									text = "FOLD";
+									label = "FOLD";
 								}
 							}
 							else
 							{
-								text = "BET";
+								label = "BET";
 							}
 						}
 						else
 						{
-							text = "RAISE";
+							label = "RAISE";
 						}
 					}
 					else
 					{
-						text = "CALL";
+						label = "CALL";
 					}
 				}
 				else
 				{
-					text = "ALL IN";
+					label = "ALL IN";
 				}
 			}
 			else
 			{
-				text = "CHECK";
+				label = "CHECK";
 				if (dataObject.GetBool("secondCheck"))
 				{
-                    AudioPlayer.PlaySFX("CheckGood" + text2, 0f);
+                    AudioPlayer.PlaySFX("CheckGood" + checkSoundSuffix, 0f);
 				}
 				else
 				{
-                    AudioPlayer.PlaySFX("Check" + text2, 0f);
+                    AudioPlayer.PlaySFX("Check" + checkSoundSuffix, 0f);
 				}
 			}
 		}
@@ -592,10 +589,10 @@ public class GameTable : MonoBehaviour
 		{
 			if (this.playersSeats[i] != null)
 			{
-				if (this.playersSeats[i].username.Equals(utfString))
+				if (this.playersSeats[i].username.Equals(placedByName))
 				{
-					this.playersSeats[i].ShowBet(true, text, num);
-					if (text == "FOLD")
+					this.playersSeats[i].ShowBet(true, label, bet);
+					if (label == "FOLD")
 					{
 						this.playersSeats[i].SetOpacity(0.7f);
 						this.playersSeats[i].UpdateCards(false, null, false, false, false, 0);
@@ -613,8 +610,8 @@ public class GameTable : MonoBehaviour
 	{
 		if (dataObject.GetUtfStringArray("cards") != null)
 		{
-			string[] utfStringArray = dataObject.GetUtfStringArray("cards");
-			int num = 0;
+			string[] playersCards = dataObject.GetUtfStringArray("cards");
+			int entry = 0;
 			// Card strings are consumed in order only for seats with an id above 0, so the server
 			// array must list exactly those seats in seat order. Empty seats and others do not use
 			// up an entry.
@@ -624,20 +621,17 @@ public class GameTable : MonoBehaviour
 				{
 					// Each entry is a comma-separated list of ints. A part that fails to parse
 					// becomes 0, not an error.
-					string[] array = utfStringArray[num].Split(new char[]
-					{
-						','
-					});
-					int[] array2 = new int[array.Length];
-					for (int j = 0; j < array.Length; j++)
+					string[] parts = playersCards[entry].Split(',');
+					int[] values = new int[parts.Length];
+					for (int j = 0; j < parts.Length; j++)
 					{
 						try
 						{
-							array2[j] = int.Parse(array[j]);
+							values[j] = int.Parse(parts[j]);
 						}
 						catch
 						{
-							array2[j] = 0;
+							values[j] = 0;
 						}
 					}
 					if (dataObject.ContainsKey("playerName") && dataObject.ContainsKey("replacedCardCount"))
@@ -652,34 +646,34 @@ public class GameTable : MonoBehaviour
 								-1,
 								-1,
 								-1
-							} : array2, false, false, false, dataObject.GetInt("replacedCardCount"));
+							} : values, false, false, false, dataObject.GetInt("replacedCardCount"));
 							this.playersSeats[i].ShowDiscardTurnStatus(false, 0, 0);
 						}
 					}
 					else
 					{
-						int[] array3 = new int[array2.Length];
-						for (int k = 0; k < array3.Length; k++)
+						int[] hidden = new int[values.Length];
+						for (int k = 0; k < hidden.Length; k++)
 						{
-							array3[k] = -1;
+							hidden[k] = -1;
 						}
 						// The first message of a hand deals cards, face-down (-1) for everyone but
 						// us. The third argument animates the deal only when the server had not
 						// already distributed cards, e.g. when joining mid-hand.
 						if (!this.intialCardsDistributionDisplayed)
 						{
-							this.playersSeats[i].UpdateCards(true, (!(this.playersSeats[i] == this.mySeat)) ? array3 : array2, !this.gameInfo.cardsDistributed, true, false, 0);
+							this.playersSeats[i].UpdateCards(true, (!(this.playersSeats[i] == this.mySeat)) ? hidden : values, !this.gameInfo.cardsDistributed, true, false, 0);
 						}
 						else
 						{
-							this.playersSeats[i].UpdateCards(false, array2, false, true, false, 0);
+							this.playersSeats[i].UpdateCards(false, values, false, true, false, 0);
 						}
 					}
 					if (!this.intialCardsDistributionDisplayed && !this.gameInfo.cardsDistributed)
 					{
 						AudioPlayer.PlaySFX("DistributeCard", 0f);
 					}
-					num++;
+					entry++;
 				}
 			}
 			// Set after the loop so every seat in this message gets first-deal treatment, and
@@ -717,25 +711,25 @@ public class GameTable : MonoBehaviour
 		// The banner slides in only once per discard round. Later turn messages update seats only.
 		if (!this.discardTurnRoundIndicator.transform.parent.gameObject.activeSelf)
 		{
-			string text = string.Empty;
-			int num = dataObject.GetInt("roundNo");
+			string roundName = string.Empty;
+			int roundNo = dataObject.GetInt("roundNo");
 			// roundNo 2 shows AFTERNOON, 3 shows EVENING, and any other number MORNING.
-			if (num != 2)
+			if (roundNo != 2)
 			{
-				if (num != 3)
+				if (roundNo != 3)
 				{
-					text = "MORNING";
+					roundName = "MORNING";
 				}
 				else
 				{
-					text = "EVENING";
+					roundName = "EVENING";
 				}
 			}
 			else
 			{
-				text = "AFTERNOON";
+				roundName = "AFTERNOON";
 			}
-			this.discardTurnRoundIndicator.text = text;
+			this.discardTurnRoundIndicator.text = roundName;
 			this.discardTurnRoundIndicator.transform.parent.gameObject.SetActive(true);
 			new Interpolate.Position(this.discardTurnRoundIndicator.transform.parent, new Vector3(-700f, 0f, 0f), Vector3.zero, 0.3f, true);
 			new Interpolate.Position(this.potIndicator, this.potIndicator.localPosition, new Vector3(0f, -75f, 0f), 0.3f, true);
@@ -759,7 +753,7 @@ public class GameTable : MonoBehaviour
 		new Interpolate.Position(this.discardTurnRoundIndicator.transform.parent, Vector3.zero, new Vector3(700f, 0f, 0f), 0.3f, true);
 		new Interpolate.Position(this.potIndicator, this.potIndicator.localPosition, new Vector3(0f, 15f, 0f), 0.3f, true);
 		// Hide after 0.3 s so the slide-out finishes first.
-		Delayed.Function<bool>(new Action<bool>(this.discardTurnRoundIndicator.transform.parent.gameObject.SetActive), false, 0.3f);
+		Delayed.Function<bool>(this.discardTurnRoundIndicator.transform.parent.gameObject.SetActive, false, 0.3f);
 	}
 
 	private void HandleUpdateAmountOfUser(SFSObject dataObject)
@@ -797,17 +791,17 @@ public class GameTable : MonoBehaviour
 
 	private void HandleWinner(SFSObject dataObject)
 	{
-		List<string> list = new List<string>();
-		list.AddRange(dataObject.GetUtfStringArray("winnerPlayers"));
+		List<string> winners = new List<string>();
+		winners.AddRange(dataObject.GetUtfStringArray("winnerPlayers"));
 		// Winners' cards are revealed only when the hand was not won by everyone else folding.
-		bool flag = !dataObject.GetUtfString("winBy").Equals("EVERYONE ELSE FOLDED");
+		bool showCards = !dataObject.GetUtfString("winBy").Equals("EVERYONE ELSE FOLDED");
 		for (int i = 0; i < this.playersSeats.Length; i++)
 		{
 			if (this.playersSeats[i] != null)
 			{
-				if (list.Contains(this.playersSeats[i].username))
+				if (winners.Contains(this.playersSeats[i].username))
 				{
-					this.playersSeats[i].UpdateCards(flag, null, false, false, true, 0);
+					this.playersSeats[i].UpdateCards(showCards, null, false, false, true, 0);
 					this.playersSeats[i].SetAsWinner(true);
 				}
 				else
@@ -844,13 +838,13 @@ public class GameTable : MonoBehaviour
 	{
 		// Must mirror the subscription made in StartGame, or the handler stays attached after
 		// leaving.
-		GameCard.onTapped -= new Action<GameCard>(this.TappedACard);
+		GameCard.onTapped -= this.TappedACard;
 		SceneManager.LoadScene("Lobby");
 	}
 
 	public void StartGame(string gameRoom)
 	{
-		GameCard.onTapped += new Action<GameCard>(this.TappedACard);
+		GameCard.onTapped += this.TappedACard;
 		SFS.SwitchZone(GameTable.zone, delegate()
 		{
 			SFS.SwitchRoom(gameRoom, null, null);
@@ -862,9 +856,9 @@ public class GameTable : MonoBehaviour
 		// Seat numbers sent to the server are one-based: the first slot under its parent becomes
 		// 1.
 		this.desiredSeat = seatTransform.parent.GetSiblingIndex() + 1;
-		SFSObject sFSObject = new SFSObject();
-		sFSObject.PutInt("seatNumber", this.desiredSeat);
-		SFS.SendExtensionRequest("JoinIn", sFSObject);
+		SFSObject data = new SFSObject();
+		data.PutInt("seatNumber", this.desiredSeat);
+		SFS.SendExtensionRequest("JoinIn", data);
 	}
 
 	public void Fold()
@@ -951,42 +945,36 @@ public class GameTable : MonoBehaviour
 
 	public void DiscardCards()
 	{
-		int num = 0;
-		List<int> list = new List<int>();
-		List<int> list2 = new List<int>();
+		int discardedCount = 0;
+		List<int> discardedIndexes = new List<int>();
+		List<int> discardedCards = new List<int>();
 		// Fixed to four cards. selectedCardsToDiscard needs at least 4 entries, and 1 marks a card
 		// to discard.
 		for (int i = 0; i < 4; i++)
 		{
 			if (this.mySeat.selectedCardsToDiscard[i] == 1)
 			{
-				num++;
-				list.Add(i);
+				discardedCount++;
+				discardedIndexes.Add(i);
 				// Reads the number between the first 'd' and '(' of the card object's name, e.g.
 				// "card12(Clone)" gives 12. A name without 'd' throws here.
-				list2.Add(int.Parse(this.mySeat.cardHolders[0].GetChild(i).gameObject.name.Split(new char[]
-				{
-					'd'
-				})[1].Split(new char[]
-				{
-					'('
-				})[0]));
+				discardedCards.Add(int.Parse(this.mySeat.cardHolders[0].GetChild(i).gameObject.name.Split('d')[1].Split('(')[0]));
 			}
 		}
 		this.mySeat.ShowDiscardTurnStatus(false, 0, 0);
 		this.mySeat.UpdateCardsSelection(new int[4], -1);
-		SFSObject sFSObject = new SFSObject();
-		sFSObject.PutInt("discardedCardCount", num);
-		sFSObject.PutIntArray("discardedCardIndex", list.ToArray());
-		sFSObject.PutIntArray("discardedCards", list2.ToArray());
-		SFS.SendExtensionRequest("DiscardCards", sFSObject);
+		SFSObject data = new SFSObject();
+		data.PutInt("discardedCardCount", discardedCount);
+		data.PutIntArray("discardedCardIndex", discardedIndexes.ToArray());
+		data.PutIntArray("discardedCards", discardedCards.ToArray());
+		SFS.SendExtensionRequest("DiscardCards", data);
 	}
 
 	public void SitOutNextHand(Toggle toggle)
 	{
-		SFSObject sFSObject = new SFSObject();
-		sFSObject.PutBool("sitOutNextHand", toggle.isOn);
-		SFS.SendExtensionRequest("SitOutNextHand", sFSObject);
+		SFSObject data = new SFSObject();
+		data.PutBool("sitOutNextHand", toggle.isOn);
+		SFS.SendExtensionRequest("SitOutNextHand", data);
 	}
 
 	public void LeaveGame()
@@ -997,15 +985,14 @@ public class GameTable : MonoBehaviour
 			SFS.SendExtensionRequest("LogoutUser", dataObject);
 			this.gameRoom.loadingScreen.SetActive(true);
 			PlayerPrefs.DeleteKey("RequestedSFSRoomValue");
-		}, "No", new Action(Popup.Dismiss));
+		}, "No", Popup.Dismiss);
 	}
 
 	private void UpdateMyState(GameTable.MyState state)
 	{
 		this.myCurrentState = state;
-		GameTable.MyState myState = this.myCurrentState;
 		// Any state other than Player shows spectator controls and hides our cards.
-		if (myState != GameTable.MyState.Player)
+		if (state != GameTable.MyState.Player)
 		{
 			for (int j = 0; j < this.asPlayerElements.Length; j++)
 			{
@@ -1117,10 +1104,10 @@ public class GameTable : MonoBehaviour
 
 	private void PlaceBet(string type, double amount)
 	{
-		SFSObject sFSObject = new SFSObject();
-		sFSObject.PutUtfString("BetType", type);
-		sFSObject.PutDouble("Bet", amount);
-		SFS.SendExtensionRequest("BetPlaced", sFSObject);
+		SFSObject data = new SFSObject();
+		data.PutUtfString("BetType", type);
+		data.PutDouble("Bet", amount);
+		SFS.SendExtensionRequest("BetPlaced", data);
 	}
 
 	[Serializable]
