@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 // The start of the GameRoom scene: connects when needed, then seats GameTable in the room the
@@ -17,9 +16,9 @@ public class GameRoom : MonoBehaviour
 		}
 		else
 		{
-			SFS.Connect(new Action(this.JoinTable), delegate()
+			SFS.Connect(this.JoinTable, delegate()
 			{
-				Popup.Show("Couldn't connect to the server.", "Retry", new Action(this.Start));
+				Popup.Show("Couldn't connect to the server.", "Retry", this.Start);
 			});
 		}
 	}

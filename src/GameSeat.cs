@@ -153,7 +153,7 @@ public class GameSeat : MonoBehaviour
 			if (i >= firstNew)
 			{
 				// Longer growths one after another look like a deal.
-				new Interpolate.Scale(card, Vector3.zero, card.localScale, 0.2f * (float)(i - firstNew + 1));
+				new Interpolate.Scale(card, Vector3.zero, card.localScale, 0.2f * (i - firstNew + 1));
 			}
 		}
 	}
@@ -172,7 +172,7 @@ public class GameSeat : MonoBehaviour
 		for (int i = 0; i < this.cardHolders[0].childCount; i++)
 		{
 			Transform card = this.cardHolders[0].GetChild(i);
-			card.localPosition = new Vector3(card.localPosition.x, (float)this.selectedCardsToDiscard[i] * 30f, 0f);
+			card.localPosition = new Vector3(card.localPosition.x, this.selectedCardsToDiscard[i] * 30f, 0f);
 		}
 	}
 
@@ -250,7 +250,7 @@ public class GameSeat : MonoBehaviour
 		}
 		if (show)
 		{
-			this.crTimer = base.StartCoroutine(this.Timer_c((float)counter, (float)timer));
+			this.crTimer = base.StartCoroutine(this.Timer_c(counter, timer));
 		}
 	}
 

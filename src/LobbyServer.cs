@@ -229,7 +229,7 @@ public class LobbyServer : MonoBehaviour
 
             if (reason == "unknown")
             {
-                InternetConnection.mInternetAvailability.CheckConnection(new Action(NetAvailable), new Action(NetIsNotAvailable));
+                InternetConnection.mInternetAvailability.CheckConnection(NetAvailable, NetIsNotAvailable);
             }
             
         }
