@@ -417,7 +417,7 @@ public class Teen_Patti : MonoBehaviour {
             sb.AppendFormat("[{1}]{0}:", keys[i], ((SFSDataType)(wrappedValue.Type)).ToString().ToLower());
 
             //if it's a collection or array
-            if (wrappedValue.Type > 8 && wrappedValue.Type < 18) {
+            if (wrappedValue.Type > (int)SFSDataType.UTF_STRING && wrappedValue.Type < (int)SFSDataType.SFS_OBJECT) {
                 sb.Append(GetCollectionDump(wrappedValue.Data as System.Collections.IEnumerable));
             }
             else {
