@@ -146,12 +146,12 @@ public class LoginServerBackup : MonoBehaviour
     {
         WWWForm form = new WWWForm();
         form.AddField("password", password.text);
-        WWW sendFlagsRequest = new WWW(passEncrypt, form);
+        WWW encryptRequest = new WWW(passEncrypt, form);
 
-        yield return sendFlagsRequest;
-        string PassEncrypted = sendFlagsRequest.text.Replace("\"", "");
+        yield return encryptRequest;
+        string PassEncrypted = encryptRequest.text.Replace("\"", "");
         PassEncrypted = PassEncrypted.Replace("\n", "");
-        if (!string.IsNullOrEmpty(sendFlagsRequest.error) || PassEncrypted.Length == 0)
+        if (!string.IsNullOrEmpty(encryptRequest.error) || PassEncrypted.Length == 0)
         {
             Loader.SetActive(false);
             yield break;

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 public class SelectServer : MonoBehaviour
 {
     public Dropdown SelectServerDropDown;
-    string[] str = new string[] { "beta.game-server.example", "192.168.0.8", "203.0.113.40" };
+    string[] servers = new string[] { "beta.game-server.example", "192.168.0.8", "203.0.113.40" };
 
     // Use this for initialization
     void Start()
@@ -12,9 +12,9 @@ public class SelectServer : MonoBehaviour
         SelectServerDropDown.options.Clear();
         SelectServerDropDown.captionText.text = "Select Server";
         SelectServerDropDown.options.Add(new Dropdown.OptionData("Select Server"));
-        for (int i = 0; i < str.Length; i++)
+        for (int i = 0; i < servers.Length; i++)
         {
-            SelectServerDropDown.options.Add(new Dropdown.OptionData(str[i]));
+            SelectServerDropDown.options.Add(new Dropdown.OptionData(servers[i]));
         }
     }
 
@@ -22,7 +22,7 @@ public class SelectServer : MonoBehaviour
     {
         if (SelectServerDropDown.value != 0)
         {
-            SFS_Online.serverHost = str[SelectServerDropDown.value - 1];
+            SFS_Online.serverHost = servers[SelectServerDropDown.value - 1];
         }
     }
 

@@ -122,7 +122,7 @@ namespace UnityEngine.UI.Extensions
         {
         }
 
-        private void DoSomething(int index)
+        private void InvokeButtonClicked(int index)
         {
             //If we have hooked events into the OnButtonSelected event then invoke it
 
