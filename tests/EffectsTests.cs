@@ -1,4 +1,4 @@
-// Jobs 39-45: effects and helpers (toast, popup, motion, persisted data, fake responses, pictures, web posts,
+// Effects and helpers (toast, popup, motion, persisted data, fake responses, pictures, web posts,
 // number formats, sound keys), in the Login and Lobby scenes.
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// Jobs 8-25: the lobby.
+// The lobby.
 using System;
 using System.Linq;
 using OnePF;

@@ -1,4 +1,4 @@
-// Job 46: the poker table (scene GameRoom, GameTable), and the rules it rests on (issue 11: seat order, pot fractions).
+// The poker table (scene GameRoom, GameTable), and the rules it rests on (seat order, pot fractions).
 using System.Linq;
 using UnityEngine;
 

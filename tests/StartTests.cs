@@ -1,4 +1,4 @@
-// Jobs 1-7: splash, login, login screen. (Job 8 needs the Lobby scene and is tested with it.)
+// Splash, login, login screen. (The first guest login's avatar picker needs the Lobby scene and is tested with it.)
 using System;
 using System.Linq;
 using UnityEngine;

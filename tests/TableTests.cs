@@ -1,4 +1,4 @@
-// Jobs 26-38 and the seat picture of 43: the three-card table (scene GamePlay, Teen_Patti).
+// The three-card table (scene GamePlay, Teen_Patti), and the seat picture.
 using System.Linq;
 using System.Text.Json;
 using System.Text.Json.Nodes;
