@@ -243,7 +243,7 @@ public class Teen_Patti : MonoBehaviour {
 	}
 	public void OnExtensionResponseReceived(string _extName, SFSObject _dataObject) {
         
-	    DumbDetails(_extName, _dataObject);
+	    DumpDetails(_extName, _dataObject);
 	    try {
 
 	        if (_dataObject.ContainsKey("roomName") && _dataObject.GetUtfString("roomName") != LobbyServer.tableName) {
@@ -404,7 +404,7 @@ public class Teen_Patti : MonoBehaviour {
         
     }
 
-    private string DumbDetails(string _extName, SFSObject dataObject) {
+    private string DumpDetails(string _extName, SFSObject dataObject) {
 
         System.Text.StringBuilder sb = new System.Text.StringBuilder();
 
